@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class DisablePerPlatform : MonoBehaviour
+{
+    [SerializeField]
+    GameObject[] objectsToDisable;
+
+    private void Awake()
+    {
+    }
+}

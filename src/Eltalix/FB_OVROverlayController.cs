@@ -1,0 +1,21 @@
+using UnityEngine;
+
+namespace Eltalix {
+    public class FB_OVROverlayController : OverlayController
+    {
+        [SerializeField] private GameObject _loadingScreenMobile;
+        [SerializeField] private GameObject _loadingScreenWindows;
+
+        /// <summary>
+        /// Returns the mobile loading screen whichever platform is running.
+        /// </summary>
+        private GameObject _overlayObject { get { return _loadingScreenMobile; } }
+
+        /// <summary>
+        /// Shows or hides the overlay when the base controller asks for it.
+        /// </summary>
+        protected override void SetActivePrivate(bool active) {
+            _overlayObject.SetActive(active);
+        }
+    }
+}

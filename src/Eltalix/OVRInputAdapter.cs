@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace Eltalix
+{
+    /// <summary>
+    /// OVR input adapter that adds nothing to InputAdapter.
+    /// </summary>
+    public class OVRInputAdapter : InputAdapter
+    {
+    }
+}
