@@ -158,14 +158,14 @@ public class LevelManager : MonoBehaviour
         PlayerManager.instance.transform.eulerAngles = eul;
         NexusManager.instance.RotateOverlayToFront();
 
-        PlayerManager.instance.movementController.ResetOrientation(doTween: false);
+        PlayerManager.instance.movementController.ResetOrientation(false);
 
         RaycastHit hit;
         // Drops the spawn point straight down up to 20 metres onto a walkable layer; if nothing is
         // hit, the player is placed at the raw position.
         if (Physics.Raycast(pos, Vector3.down, out hit, 20, (int)PlayerManager.instance.raycastController.MovementRaycastLayers))
         {
-            PlayerManager.instance.movementController.MoveTo(hit.point, doTween: false);
+            PlayerManager.instance.movementController.MoveTo(hit.point, false);
         }
         else
         {

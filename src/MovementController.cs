@@ -156,8 +156,7 @@ public class MovementController : MonoBehaviour {
         if (_moveRoutine != null)
             StopCoroutine(_moveRoutine);
         
-        // Quick teleport: a 0.12 s fade to black, then the move. The second duration is never used
-        // by the routine.
+        // Quick teleport: a 0.12 s fade to black, the move, then a 0.06 s fade back.
         _moveRoutine = StartCoroutine(TeleportToRoutine(position, forward, 0.12f, 0.06f, skipCrouchCheck, postMoveCallback));
 
         // Beams are updated right away for the target position, before the move happens after the
@@ -306,8 +305,8 @@ public class MovementController : MonoBehaviour {
         while ((Time.time) < startTime + fadeInDuration) {
             yield return null;
         }
-        // Nothing here fades back in; clearing the fader is left to other code.
         MoveTo (point, forward, skipCrouchCheck);
+        CameraFader.FadeTo (Color.clear, fadeOutDuration);
         if (postMoveCallback != null) {
             postMoveCallback ();
         }

@@ -5,13 +5,13 @@ public class NexusHallCollider : MonoBehaviour
     [SerializeField] NexusExhibitAudio exhibitAudio;
 
     /// <summary>
-    /// Reacts only to colliders tagged MainCamera, and the branch body is empty.
+    /// Reacts only to colliders tagged MainCamera: the exhibit audio moves to this hall.
     /// </summary>
     private void OnTriggerEnter(Collider other)
     {
         if (other.gameObject.tag == "MainCamera")
         {
-
+            exhibitAudio.ChangeLobby(transform);
         }
     }
 }

@@ -16,7 +16,7 @@ public class SubtitleManager : MonoBehaviour
         instance = this;
     }
 
-    public void ShowSubtitle(string subtitle, bool autoHide, bool isAudio = false)
+    public void ShowSubtitle(string subtitle, bool autoHide = true, bool isAudio = false)
     {
         // Only one subtitle runs at a time; a new one cancels the previous fade.
         if (_coroutine != null)

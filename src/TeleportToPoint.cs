@@ -56,7 +56,7 @@ public class TeleportToPoint : MonoBehaviour
         MovementController movementController = PlayerManager.instance.movementController;
         if (movementController)
         {
-            movementController.SlowTeleportTo(to: this._teleportPoint);
+            movementController.SlowTeleportTo(this._teleportPoint);
         }
     }
 }

@@ -125,7 +125,7 @@ public class TextTutorialManager : MonoBehaviour
 
     private void ShowTutorialUI()
     {
-        SimpleAnimations.ActivateMenu(menu: _tutorialMenu.transform, reposition: _menuPosition.position);
+        SimpleAnimations.ActivateMenu(_tutorialMenu.transform, _menuPosition.position);
         _tutorialMenu.SetActive(true);
     }
 

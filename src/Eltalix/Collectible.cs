@@ -4,8 +4,6 @@ using System;
 using UnityEngine;
 using UnityEngine.UI;
 using TMPro;
-using UnityEngine.Playables;
-using Eltalix.Playwright;
 
 namespace Eltalix
 {
@@ -26,7 +24,7 @@ namespace Eltalix
         [SerializeField] private GameObject checkBox;
 
         public Renderer[] glowColumns;
-        [SerializeField] private MaterialGlowColors glowBeamColors;
+        [SerializeField] private FontStyles glowBeamColors;
 
         [HideInInspector] public bool hasBeenDiscovered;
 
@@ -229,7 +227,7 @@ namespace Eltalix
             {
                 // Completed beams stay fully opaque in the completed color, since Update stops
                 // animating once discovered.
-                glowColumns[i].materials[1].SetColor("_FColor", MaterialGlowColors.Instance.GlowBeamCompletedColor);
+                glowColumns[i].materials[1].SetColor("_FColor", FontStyles.Instance.GlowBeamCompletedColor);
                 glowColumns[i].materials[1].SetFloat("_Alpha", 1);
             }
 

@@ -246,6 +246,7 @@ namespace Eltalix
             {
                 _timedBackButton.Cancel();
             }
+            InputManager.BackButton.Status = _timedBackButton.Status;
         }
 
         void UpdateVRToggle()

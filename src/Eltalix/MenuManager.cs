@@ -292,8 +292,6 @@ namespace Eltalix {
         /// </summary>
         public void __ResetCollectibles () {
             // Two-step confirmation: the first press only arms the flag and changes the prompt.
-            // The flag is never cleared in the code shown, so after one press every later press
-            // clears straight away.
             if (!confirmClear) {
                 confirmClearText.text = "Are you sure?";
                 confirmClear = true;
@@ -311,6 +309,7 @@ namespace Eltalix {
                     SiteManager.instance.ResetSpeakerColor();
                 }
                 BeamController.GetNextCollectibles();
+                confirmClear = false;
 
                 // Closing the menu also restores the always-on menu, unless an override is in
                 // effect.

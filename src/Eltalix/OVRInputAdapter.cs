@@ -5,7 +5,7 @@ namespace Eltalix
     /// <summary>
     /// OVR input adapter that adds nothing to InputAdapter.
     /// </summary>
-    public class OVRInputAdapter : InputAdapter
+    public abstract class OVRInputAdapter : InputAdapter
     {
     }
 }

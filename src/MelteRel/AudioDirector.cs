@@ -2,7 +2,6 @@ using System;
 using Eltalix;
 using UnityEngine;
 using UnityEngine.Audio;
-using UnityEngine.Rendering;
 using UnityEngine.SceneManagement;
 
 namespace MelteRel {

@@ -1,4 +1,3 @@
-using Sirenix.Utilities;
 using Sirenix.OdinInspector;
 using UnityEngine;
 

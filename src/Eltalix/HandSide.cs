@@ -1,0 +1,8 @@
+namespace Eltalix
+{
+    public enum HandSide
+    {
+        Left,
+        Right
+    }
+}

@@ -1,0 +1,7 @@
+namespace Eltalix
+{
+    public interface ICollectible
+    {
+        bool GetCompletionStatus();
+    }
+}
