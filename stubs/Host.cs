@@ -110,6 +110,15 @@ namespace UnityEngine
         public static bool Echo { get { return Debug.echo; } set { Debug.echo = value; } }
         public static int Exceptions => Debug.logs.Count(l => l.type == LogType.Exception);
 
+        /// <summary>Any scene object of that name, active or not.</summary>
+        public static GameObject Find(string name) => (GameObject)Engine.FindObjects(typeof(GameObject), true).FirstOrDefault(o => o.name == name);
+
+        /// <summary>Closes the player as the engine does: every object is disabled and destroyed.</summary>
+        public static void Shutdown()
+        {
+            foreach (var go in Engine.AllObjects().Where(g => g.transform.parent == null)) Engine.DestroyNow(go);
+        }
+
         // ---- the devices ----
         public static string DataPath { get { return Application.persistentDataPath; } set { Application.persistentDataPath = value; } }
         public static Vector2 ScreenCentre => new Vector2(Screen.width / 2f, Screen.height / 2f);

@@ -152,9 +152,14 @@ namespace UnityEngine
                 float ey, ez;
                 if (MathF.Abs(m12) < 0.99999f) { ey = MathF.Atan2(m02, m22); ez = MathF.Atan2(m10, m11); }
                 else { ey = MathF.Atan2(-m.M13, m.M11); ez = 0; }
-                return new Vector3(Mathf.Repeat(ex * Mathf.Rad2Deg, 360), Mathf.Repeat(ey * Mathf.Rad2Deg, 360), Mathf.Repeat(ez * Mathf.Rad2Deg, 360));
+                return new Vector3(Degrees(ex), Degrees(ey), Degrees(ez));
             }
             set { this = Euler(value); }
+        }
+        static float Degrees(float radians)
+        {
+            float d = Mathf.Repeat(radians * Mathf.Rad2Deg, 360);
+            return d >= 359.9995f ? 0 : d;
         }
         public static Quaternion LookRotation(Vector3 forward) => LookRotation(forward, Vector3.up);
         public static Quaternion LookRotation(Vector3 forward, Vector3 up)

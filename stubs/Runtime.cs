@@ -275,7 +275,7 @@ namespace UnityEngine
             if (t.IsGenericType) return t.GetGenericTypeDefinition() == typeof(List<>) && IsSerializableType(t.GetGenericArguments()[0]);
             if (t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t)) return true;
             if (typeof(Delegate).IsAssignableFrom(t) || t.IsInterface || t.IsAbstract) return false;
-            return t.IsSerializable && t.Namespace != "System" && !t.Namespace?.StartsWith("System.") == true || t.Assembly == typeof(Engine).Assembly && t.IsSerializable;
+            return t.IsSerializable && (t.Namespace == null || t.Namespace != "System" && !t.Namespace.StartsWith("System."));
         }
 
         internal static IEnumerable<FieldInfo> Fields(Type type)

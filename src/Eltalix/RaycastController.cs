@@ -143,12 +143,22 @@ namespace Eltalix
                     else if (_moveTarget.HasValue && (!_avatar || _avatar.isValid))
                         PlayerManager.instance.movementController.QuickTeleportTo(_moveTarget.Value);
                 }
-                _pressAccepted = false;
-                if (!NexusManager.IsTransitioningWithOverlay) adapter.ButtonLock = false;
+                ReleasePress(adapter);
+            }
+            else if (status == ButtonStatus.None && _pressAccepted)
+            {
+                // The press was taken away without an Up, as ending a control override does.
+                ReleasePress(adapter);
             }
 
             if (GvrPlayerModule.ReticleConfirmation)
                 GvrPlayerModule.ReticleConfirmation.gameObject.SetActive(_pressAccepted && (status == ButtonStatus.Down || status == ButtonStatus.Pressed));
+        }
+
+        private void ReleasePress(InputAdapter adapter)
+        {
+            _pressAccepted = false;
+            if (!NexusManager.IsTransitioningWithOverlay) adapter.ButtonLock = false;
         }
 
         private void UpdateReticle(Vector3 end)
