@@ -12,12 +12,7 @@ public static class Program
 {
     public static int Main(string[] args)
     {
-        Host.DataPath = Environment.GetEnvironmentVariable("ELTALIX_DATA") ?? Path.GetFullPath("eltalix-data");
-        Directory.CreateDirectory(Host.DataPath);
-        World.Register();
-        UnityEngine.SceneManagement.SceneManager.activeSceneChanged += (from, to) => Console.WriteLine($"[scene] {to.name}");
-        Host.Start(typeof(Game).Assembly);
-        Host.Step();
+        Boot(Environment.GetEnvironmentVariable("ELTALIX_DATA") ?? Path.GetFullPath("eltalix-data"));
 
         TextReader input = args.Length > 0 ? new StreamReader(args[0]) : Console.In;
         string line;
@@ -26,16 +21,30 @@ public static class Program
             line = line.Trim();
             if (line.Length == 0 || line.StartsWith("#")) continue;
             Console.WriteLine("> " + line);
-            if (!Run(line.Split(' ', 2))) break;
+            if (!Run(line)) break;
         }
         Host.Shutdown();
         return Host.Exceptions > 0 ? 1 : 0;
     }
 
+    /// <summary>Registers the world on a fresh host and starts it as the engine does.</summary>
+    public static void Boot(string dataPath)
+    {
+        Host.Reset();
+        Host.DataPath = dataPath;
+        Directory.CreateDirectory(dataPath);
+        World.Register();
+        if (Host.Echo) UnityEngine.SceneManagement.SceneManager.activeSceneChanged += (from, to) => Console.WriteLine($"[scene] {to.name}");
+        Host.Start(typeof(Game).Assembly);
+        Host.Step();
+    }
+
     static float F(string s) => float.Parse(s, CultureInfo.InvariantCulture);
 
-    static bool Run(string[] cmd)
+    /// <summary>Runs one command line; false when it ends the run.</summary>
+    public static bool Run(string line)
     {
+        string[] cmd = line.Split(' ', 2);
         string arg = cmd.Length > 1 ? cmd[1] : "";
         switch (cmd[0])
         {

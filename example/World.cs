@@ -366,6 +366,8 @@ public static class World
 
         var trigger = Obj("Interviews", null, new Vector3(-3, 1.4f, 4));
         Obj("Speaker Model", trigger.transform);
+        var triggerHighlight = Obj("Interviews Highlight", trigger.transform);
+        Box("Interviews Base", trigger.transform, new Vector3(0, -1.2f, 0), new Vector3(1, 0.1f, 1)).AddComponent<InteractableCollider>();
         trigger.AddComponent<BoxCollider>().size = new Vector3(0.6f, 0.6f, 0.6f);
         var ui = Obj("Interviews UI", trigger.transform, new Vector3(0, 0.6f, 0));
         ui.SetActive(false);
@@ -380,7 +382,7 @@ public static class World
             containers.Add(Add<AudioContainer>(entry.gameObject, "site", "MesaVerde", "numberInSite", i + 1, "clip", Host.Clip($"Interview {i + 1}", 4f),
                 "activeUI", active, "checkBox", check));
         }
-        With(narration, "audioClips", containers, "glowColumns", new[] { Glow("Glow", trigger.transform) }, "audioClipsUI", ui, "fontStyles", Styles);
+        With(narration, "audioClips", containers, "glowColumns", new[] { Glow("Glow", trigger.transform) }, "audioClipsUI", ui, "fontStyles", Styles, "highlight", triggerHighlight);
 
         Add<SiteManager>(Obj("Site Manager"), "siteName", "Mesa Verde", "siteKey", "MesaVerde", "sites", new[] { narration }, "panos", new[] { pottery, ladder });
         Add<CollectibleManager>(Obj("Collectible Manager"), "collectiblesInSite", new[] { pottery, ladder }, "interviewsInSite", containers.ToArray(),
@@ -443,13 +445,14 @@ public static class World
         var ui = Obj(name + " UI", go.transform, new Vector3(0, 0.6f, 0));
         var progress = Obj("Audio Progress", ui.transform);
         var check = Obj("Check", go.transform);
+        var highlight = Obj(name + " Highlight", go.transform);
         ui.SetActive(false); check.SetActive(false);
         var collectible = go.AddComponent<Collectible>();
         Button(name + " View", ui.transform, Vector3.zero, collectible, "Collect");
         var data = Asset<CollectibleData>("_title", name, "_speaker", speaker, "_infoText", name + " from the cliff dwellings.", "_site", "MesaVerde",
             "_numberInSite", number, "_narration", Host.Clip(name + " Narration", 3f), "_panoTextureTopPath", pano + "_L", "_panoTextureBottomPath", pano + "_R");
         With(collectible, "Data", data, "panoUI", ui, "audioProgress", progress, "checkBox", check, "glowColumns", new[] { Glow("Glow", go.transform) },
-            "glowBeamColors", Styles, "fontStyles", Styles, "myInfo", new CollectibleInfo { Renderers = new[] { model.GetComponent<Renderer>() }, DefaultMaterials = new Material[0] });
+            "glowBeamColors", Styles, "fontStyles", Styles, "highlight", highlight, "myInfo", new CollectibleInfo { Renderers = new[] { model.GetComponent<Renderer>() }, DefaultMaterials = new Material[0] });
         return collectible;
     }
 }

@@ -1,0 +1,43 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+
+namespace Eltalix.Tests
+{
+    /// <summary>Boots the example's world on the stand-in host and drives it with the start's commands.</summary>
+    static class Museum
+    {
+        public static string Data;
+
+        public static void Boot()
+        {
+            Host.Echo = false;
+            Data = Path.Combine(Path.GetTempPath(), "eltalix-tests", Guid.NewGuid().ToString("N"));
+            Program.Boot(Data);
+        }
+
+        public static void Do(params string[] lines)
+        {
+            foreach (var line in lines) Program.Run(line);
+        }
+
+        public static void ToNexus()
+        {
+            Boot();
+            Do("wait 4", "tap", "wait 6");
+        }
+
+        public static void ToSite()
+        {
+            ToNexus();
+            NexusManager.instance.LoadLevel(SceneIndices.Scene.MEV);
+            Do("wait 6");
+        }
+
+        public static GameObject Get(string name) => Host.Find(name);
+        public static T Get<T>(string name) => Host.Find(name).GetComponent<T>();
+        public static bool Logged(string text) => Host.Logs.Any(l => l.message.Contains(text));
+        public static Transform Rig => PlayerManager.instance.transform;
+    }
+}
