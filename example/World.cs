@@ -364,7 +364,7 @@ public static class World
         var pottery = Collectible("Pottery", new Vector3(3, 1.4f, 4), 1, speaker, "Panos/Pottery");
         var ladder = Collectible("Ladder", new Vector3(-8, 1.4f, 6), 2, speaker, "Panos/Ladder");
 
-        var trigger = Obj("Interviews", null, new Vector3(-3, 1.4f, 4));
+        var trigger = Obj("Interviews", null, new Vector3(-4, 1.4f, 5));
         Obj("Speaker Model", trigger.transform);
         var triggerHighlight = Obj("Interviews Highlight", trigger.transform);
         Box("Interviews Base", trigger.transform, new Vector3(0, -1.2f, 0), new Vector3(1, 0.1f, 1)).AddComponent<InteractableCollider>();
@@ -391,7 +391,7 @@ public static class World
         var snaps = Obj("Snap Points").transform;
         Obj("Snap Pottery", snaps, new Vector3(3, 0, 2));
         Obj("Snap Ladder", snaps, new Vector3(-8, 0, 4));
-        Obj("Snap Interviews", snaps, new Vector3(-3, 0, 2));
+        Obj("Snap Interviews", snaps, new Vector3(-4, 0, 3));
         snaps.gameObject.AddComponent<SnapMovement>();
 
         var kiosk = Obj("Learn More Kiosk", null, new Vector3(6, 0, 0));
@@ -412,7 +412,7 @@ public static class World
             return go;
         });
         var sign = Box("Cliff Sign", null, new Vector3(0, 1.6f, 8), new Vector3(1, 0.5f, 0.1f));
-        Add<GazeTarget>(sign, "_tooltipContent", "Cliff Palace, built around 1200.", "_contextUIPrefab", tooltip.GetComponent<GazeContextUI>());
+        var gaze = Add<GazeTarget>(sign, "_tooltipContent", "Cliff Palace, built around 1200.", "_contextUIPrefab", tooltip.GetComponent<GazeContextUI>());
 
         var zone = Box("Kiva Zone", null, new Vector3(-12, 1, -6), new Vector3(4, 3, 4));
         zone.GetComponent<BoxCollider>().isTrigger = true;
@@ -430,8 +430,11 @@ public static class World
         Obj("Scaled Label", null, new Vector3(1, 1.6f, 5)).AddComponent<UIPerspectiveScaler>();
         Obj("Forward Text").AddComponent<TextMeshPro>().gameObject.AddComponent<EnforceForwardText>();
         var marker = Obj("Marker", null, new Vector3(0, 0.1f, 3));
-        marker.AddComponent<MeshRenderer>();
-        marker.AddComponent<SimpleColorRenderer>();
+        marker.AddComponent<MeshRenderer>().sharedMaterial = Mat("Marker");
+        var markerColor = marker.AddComponent<SimpleColorRenderer>();
+        Host.Listen(gaze, "_onBeginGaze", markerColor, "ShowColor", Color.red);
+        Host.Listen(gaze, "_onEndGaze", markerColor, "SetActive", false);
+        Host.Listen(gaze, "onInteract", markerColor, "ShowColor", Color.green);
         Obj("Listener").AddComponent<SmoothAudioListener>();
     }
 

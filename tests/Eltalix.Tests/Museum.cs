@@ -35,6 +35,20 @@ namespace Eltalix.Tests
             Do("wait 6");
         }
 
+        /// <summary>A finger down on the touch area at the screen's centre, held.</summary>
+        public static void FingerDown()
+        {
+            Host.PointerDown(Get("Touch Area"));
+            Host.Touch(Host.ScreenCentre);
+            Host.Step();
+        }
+
+        public static void FingerUp()
+        {
+            Host.Touch(null);
+            Host.Step(2);
+        }
+
         public static GameObject Get(string name) => Host.Find(name);
         public static T Get<T>(string name) => Host.Find(name).GetComponent<T>();
         public static bool Logged(string text) => Host.Logs.Any(l => l.message.Contains(text));
