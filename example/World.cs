@@ -173,11 +173,6 @@ public static class World
         var loading = Obj("Loading Screen", overlay.transform);
         loading.SetActive(false);
         Add<FB_OVROverlayController>(overlay, "_loadingScreenMobile", loading);
-
-        var progress = Obj("Collection Progress", root);
-        var view = Obj("View", progress.transform);
-        Add<CollectionProgressUI>(progress, "_canvasGroup", progress.AddComponent<CanvasGroup>(), "_viewObject", view,
-            "_narrationText", Text<TextMeshPro>("Interviews Count", view.transform), "_collectibleText", Text<TextMeshPro>("Artifacts Count", view.transform));
         return rig;
     }
 
@@ -186,6 +181,8 @@ public static class World
         var module = Obj("GvrPlayerModule");
         var eye = Obj("Main Eye", module.transform, new Vector3(0, 1.6f, 0));
         eye.tag = "MainCamera";
+        eye.layer = 2;
+        eye.AddComponent<SphereCollider>().radius = 0.1f;
         var cam = eye.AddComponent<Camera>();
         var confirmation = Obj("Reticle Confirmation", eye.transform, new Vector3(0, 0, 1));
         confirmation.SetActive(false);
@@ -359,6 +356,11 @@ public static class World
         Floor(null, new Vector3(0, 0, 0), 60);
         Box("Low Ceiling", null, new Vector3(10, 1.5f, 0), new Vector3(4, 0.2f, 4), CrouchLayer);
         var gallery = Obj("Gallery").AddComponent<GalleryManager>();
+        // The progress UI listens to the gallery it finds when it starts, so it lives beside the site's gallery.
+        var progress = Obj("Collection Progress");
+        var view = Obj("View", progress.transform);
+        Add<CollectionProgressUI>(progress, "_canvasGroup", progress.AddComponent<CanvasGroup>(), "_viewObject", view,
+            "_narrationText", Text<TextMeshPro>("Interviews Count", view.transform), "_collectibleText", Text<TextMeshPro>("Artifacts Count", view.transform));
 
         var speaker = new Speaker { Name = "Ranger", Title = "Park ranger", Photo = new Sprite { name = "Ranger" } };
         var pottery = Collectible("Pottery", new Vector3(3, 1.4f, 4), 1, speaker, "Panos/Pottery");

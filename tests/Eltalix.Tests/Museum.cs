@@ -10,10 +10,10 @@ namespace Eltalix.Tests
     {
         public static string Data;
 
-        public static void Boot()
+        public static void Boot(string data = null)
         {
             Host.Echo = false;
-            Data = Path.Combine(Path.GetTempPath(), "eltalix-tests", Guid.NewGuid().ToString("N"));
+            Data = data ?? Path.Combine(Path.GetTempPath(), "eltalix-tests", Guid.NewGuid().ToString("N"));
             Program.Boot(Data);
         }
 
@@ -22,9 +22,9 @@ namespace Eltalix.Tests
             foreach (var line in lines) Program.Run(line);
         }
 
-        public static void ToNexus()
+        public static void ToNexus(string data = null)
         {
-            Boot();
+            Boot(data);
             Do("wait 4", "tap", "wait 6");
         }
 
@@ -47,6 +47,13 @@ namespace Eltalix.Tests
         {
             Host.Touch(null);
             Host.Step(2);
+        }
+
+        public static System.Collections.Generic.List<int> Collected(string site)
+        {
+            var data = GalleryManager.instance.CollectionData.siteCollectibles;
+            if (!data.ContainsKey(site)) data[site] = new System.Collections.Generic.List<int>();
+            return data[site];
         }
 
         public static GameObject Get(string name) => Host.Find(name);
