@@ -427,7 +427,7 @@ public static class World
         Obj("Spinner", null, new Vector3(2, 1, 10)).AddComponent<SimpleAnimations>().simpleAnimation = Animations.Spin;
         Obj("Head Light").AddComponent<AttachToCamera>();
         Obj("Module Badge").AddComponent<AttachToPlayerModule>();
-        Add<CameraFollower>(Obj("Follower"), "_snapOnEnable", true, "_interpolatedFollowPerSecond", 4f);
+        var follower = Add<CameraFollower>(Obj("Follower"), "_snapOnEnable", true, "_interpolatedFollowPerSecond", 4f);
         Obj("Watcher", null, new Vector3(-2, 1.6f, 10)).AddComponent<LerpLookAt>();
         Obj("Scaled Label", null, new Vector3(1, 1.6f, 5)).AddComponent<UIPerspectiveScaler>();
         Obj("Forward Text").AddComponent<TextMeshPro>().gameObject.AddComponent<EnforceForwardText>();
@@ -437,7 +437,7 @@ public static class World
         Host.Listen(gaze, "_onBeginGaze", markerColor, "ShowColor", Color.red);
         Host.Listen(gaze, "_onEndGaze", markerColor, "SetActive", false);
         Host.Listen(gaze, "onInteract", markerColor, "ShowColor", Color.green);
-        Obj("Listener").AddComponent<SmoothAudioListener>();
+        Obj("Listener", follower.transform).AddComponent<SmoothAudioListener>();
     }
 
     static Collectible Collectible(string name, Vector3 position, int number, Speaker speaker, string pano)

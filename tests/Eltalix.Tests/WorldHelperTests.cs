@@ -1,0 +1,90 @@
+using UnityEngine;
+using Xunit;
+
+namespace Eltalix.Tests
+{
+    public class WorldHelperTests
+    {
+        static Vector3 Flat(Vector3 v) => new Vector3(v.x, 0, v.z).normalized;
+
+        // JOBS row 24: the site's helpers follow, face, attach, spin, scale and switch their zone.
+        [Fact]
+        public void SiteHelpersDoTheirJobs()
+        {
+            Museum.ToSite();
+            var eye = PlayerManager.instance.RoomScaleCamera;
+            Museum.Do("head 90 0", "wait 1");
+            Assert.Same(eye, Museum.Get("Head Light").transform.parent);
+            Assert.Same(PlayerManager.instance.PlayerModule.transform, Museum.Get("Module Badge").transform.parent);
+            Assert.True(Vector3.Dot(Flat(eye.forward), Flat(Museum.Get("Facing Sign").transform.forward)) > 0.99f);
+            Assert.True(Vector3.Distance(eye.position, Museum.Get("Follower").transform.position) < 0.01f);
+            Assert.True(Vector3.Distance(eye.position, Museum.Get("Listener").transform.position) < 0.01f);
+            Assert.NotEqual(0f, Museum.Get("Spinner").transform.eulerAngles.y);
+            Assert.Equal("", Museum.Get<TMPro.TMP_Text>("Forward Text").text);
+            Assert.NotEqual(Vector3.one, Museum.Get("Scaled Label").transform.localScale);
+
+            Assert.False(Museum.Get<Light>("Kiva Lamp").enabled);
+            Assert.False(Museum.Get("Kiva Fire").activeSelf);
+            PlayerManager.instance.movementController.MoveTo(new Vector3(-12, 0, -6));
+            Museum.Do("wait 1");
+            Assert.True(Museum.Get<Light>("Kiva Lamp").enabled);
+            Assert.True(Museum.Get("Kiva Fire").activeSelf && Museum.Get("Kiva Ruins").activeSelf);
+            PlayerManager.instance.movementController.MoveTo(Vector3.zero);
+            Museum.Do("wait 1");
+            Assert.False(Museum.Get("Kiva Fire").activeSelf || Museum.Get("Kiva Ruins").activeSelf);
+        }
+
+        // JOBS row 24: the avatar crouches under a low ceiling; desktop mouse-look and WASD; the helpers' extensions.
+        [Fact]
+        public void AvatarMouseLookAndExtensions()
+        {
+            Museum.ToSite();
+            Assert.False(PlayerManager.instance.movementController.m_Crouching);
+            PlayerManager.instance.movementController.MoveTo(new Vector3(5, 0, 0));
+            Museum.Do("head 90 17.7");
+            Host.PointerDown(Museum.Get("Touch Area"));
+            Host.Touch(Host.ScreenCentre);
+            Host.Step(2);
+            Assert.True(PlayerManager.instance.movementController.m_Crouching);
+            Assert.True(Museum.Get("Crouch Torso").activeSelf);
+            Host.Touch(null);
+            Host.Step(2);
+
+            var body = new GameObject("Body");
+            var look = new GameObject("Look").AddComponent<SimpleSmoothMouseLook>();
+            look.transform.SetParent(body.transform);
+            Host.Step();
+            Host.Axis("Mouse X", 10);
+            Host.Key(KeyCode.W, true);
+            Host.Step(5);
+            Assert.NotEqual(0f, look.transform.localEulerAngles.y);
+            Assert.True(body.transform.position.z > 0);
+
+            var keeper = new GameObject("Keeper").GetOrAddComponent<DontDestroy>();
+            Assert.Same(keeper, keeper.gameObject.GetOrAddComponent<DontDestroy>());
+            Assert.Same(body, GameObjectExtensions.FindOrCreateGameObject("Body"));
+            Host.Step();
+            NexusManager.instance.LoadNexus();
+            Museum.Do("wait 3");
+            Assert.True(keeper);
+            Assert.False(body);
+        }
+
+        // JOBS row 24: the Nexus hall's map spins, the miniature shows near the camera, the slideshow cycles, the hall moves the lobby sound.
+        [Fact]
+        public void NexusHallHelpersDoTheirJobs()
+        {
+            Museum.ToNexus();
+            var slides = Museum.Get<Renderer>("Slideshow");
+            var first = slides.material.mainTexture;
+            Assert.NotEqual(0f, Museum.Get("Map").transform.eulerAngles.y);
+            Assert.False(Museum.Get<Renderer>("Miniature").enabled && Vector3.Distance(Camera.main.transform.position, Museum.Get("Miniature").transform.position) > 18);
+            Assert.Equal(0f, Museum.Get<Renderer>("Hologram").material.color.a);
+            PlayerManager.instance.movementController.MoveTo(new Vector3(-6, 0, 0));
+            Museum.Do("wait 5");
+            Assert.True(Museum.Get<Renderer>("Miniature").enabled);
+            Assert.NotEqual(first, slides.material.mainTexture);
+            Assert.Equal(new Vector3(-6, 1, 0), Museum.Get("Lobby Sfx").transform.position);
+        }
+    }
+}
