@@ -122,6 +122,12 @@ namespace UnityEngine
             if (go.activeSelfValue == value) return;
             bool was = go.activeInHierarchy;
             go.activeSelfValue = value;
+            ActivityChanged(go, was);
+        }
+
+        // Wakes or puts to sleep a live hierarchy whose activity changed from what it was.
+        static void ActivityChanged(GameObject go, bool was)
+        {
             bool now = go.activeInHierarchy;
             if (go.isAsset || dormant > 0 || go.destroyed) return;
             if (!was && now) Wake(go);
@@ -151,10 +157,7 @@ namespace UnityEngine
                 Vector3 ps = p == null ? Vector3.one : p.lossyScale;
                 t.localScale = new Vector3(ps.x == 0 ? 0 : scale.x / ps.x, ps.y == 0 ? 0 : scale.y / ps.y, ps.z == 0 ? 0 : scale.z / ps.z);
             }
-            bool now = t.gameObject.activeInHierarchy;
-            if (t.gameObject.isAsset || dormant > 0) return;
-            if (!was && now) Wake(t.gameObject);
-            else if (was && !now) Sleep(t.gameObject);
+            ActivityChanged(t.gameObject, was);
         }
 
         // ---- messages ----
@@ -285,6 +288,9 @@ namespace UnityEngine
                     yield return f;
         }
 
+        static bool HasDefaultConstructor(Type t) =>
+            t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null;
+
         internal static void ApplyDefaults(object obj, int depth = 0)
         {
             if (depth > 6 || obj.GetType().Assembly == typeof(Engine).Assembly) return;
@@ -295,7 +301,7 @@ namespace UnityEngine
                 if (t.IsValueType || typeof(Object).IsAssignableFrom(t)) continue;
                 if (t == typeof(string)) f.SetValue(obj, "");
                 else if (t.IsArray) f.SetValue(obj, Array.CreateInstance(t.GetElementType(), 0));
-                else if (t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
+                else if (HasDefaultConstructor(t))
                 {
                     object v = Activator.CreateInstance(t, true);
                     ApplyDefaults(v, depth + 1);
@@ -339,7 +345,7 @@ namespace UnityEngine
                 foreach (var item in list) nl.Add(CopyValue(item, map));
                 return nl;
             }
-            if (t.IsSerializable && t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
+            if (t.IsSerializable && HasDefaultConstructor(t))
             {
                 object n = Activator.CreateInstance(t, true);
                 foreach (var f in Fields(t)) if (!f.IsStatic) f.SetValue(n, CopyValue(f.GetValue(v), map));
