@@ -20,6 +20,7 @@ namespace Eltalix
         private Vector3? _moveTarget;
         private bool _interacting;
         private bool _pressAccepted;
+        private bool _pressOnMoveTarget;
 
         public void ResetAvatar()
         {
@@ -47,7 +48,8 @@ namespace Eltalix
         {
             InteractionController interaction = InteractionController.instance;
             InputAdapter adapter = InputManager.Adapter;
-            if (!LevelManager.RaycastEnabled || !interaction || !adapter)
+            // A full-view panorama or video overrides the controls: the pointer can't reach the world behind it.
+            if (!LevelManager.RaycastEnabled || InputManager.OverrideControls || !interaction || !adapter)
             {
                 if (interaction) interaction.ClearInteractionTarget();
                 _interacting = false;
@@ -128,7 +130,9 @@ namespace Eltalix
 
             if (status == ButtonStatus.Down)
             {
-                _pressAccepted = !adapter.ButtonLock;
+                // No press is taken while the overlay transition runs.
+                _pressAccepted = !adapter.ButtonLock && !NexusManager.IsTransitioningWithOverlay;
+                _pressOnMoveTarget = _moveTarget.HasValue;
                 if (_pressAccepted && _interacting)
                 {
                     interaction.PressDown();
@@ -137,10 +141,10 @@ namespace Eltalix
             }
             else if (status == ButtonStatus.Up)
             {
-                if (_pressAccepted)
+                if (_pressAccepted && !NexusManager.IsTransitioningWithOverlay)
                 {
                     if (_interacting) interaction.PressUp();
-                    else if (_moveTarget.HasValue && (!_avatar || _avatar.isValid))
+                    else if (_pressOnMoveTarget && _moveTarget.HasValue && (!_avatar || _avatar.isValid))
                         PlayerManager.instance.movementController.QuickTeleportTo(_moveTarget.Value);
                 }
                 ReleasePress(adapter);

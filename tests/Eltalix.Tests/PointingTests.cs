@@ -32,15 +32,33 @@ namespace Eltalix.Tests
             Assert.True(Museum.Get("Interviews Highlight").activeSelf);
         }
 
-        // JOBS row 6: a tap during an overlay transition does nothing.
+        // JOBS row 6: no press is taken during a full-view panorama or a load, and only a press begun on the floor teleports.
         [Fact]
-        public void ATapDuringATransitionDoesNothing()
+        public void NoPressDuringAPanoramaOrALoadAndTeleportsOnlyFromTheFloor()
         {
             Museum.ToSite();
-            NexusManager.IsTransitioningWithOverlay = true;
-            Museum.Do("look Pottery", "tap", "wait 0.5");
-            Assert.False(Museum.Get("Pottery UI").activeSelf);
-            Assert.True(Museum.Logged("Early out of Interactable.Activate()"));
+            Museum.Do("look Pottery", "tap", "wait 1", "look Pottery View", "tap", "wait 2", "head 0 30", "tap", "wait 1", "look Pottery View");
+            Museum.FingerDown();
+            Assert.False(InteractionController.instance.IsCurrentInteractable(Museum.Get("Pottery View")));
+            Museum.FingerUp();
+            Museum.Do("wait 1", "hold 0.5", "wait 1");
+            Assert.False(InputManager.OverrideControls);
+            Assert.Equal(new Vector3(3, 0, 2), Museum.Rig.position);
+
+            Museum.Do("key Escape", "look Pottery");
+            Museum.FingerDown();
+            Museum.Do("wait 0.5", "head 0 30");
+            Museum.FingerUp();
+            Museum.Do("wait 1", "key Escape");
+            Assert.Equal(new Vector3(3, 0, 2), Museum.Rig.position);
+
+            Museum.Do("ui Menu Button", "wait 1", "look Return Button", "tap", "wait 2", "head 0 30");
+            Assert.True(NexusManager.IsTransitioningWithOverlay);
+            Museum.Do("tap", "wait 8");
+            var spawn = Museum.Rig.position;
+            Museum.Do("tap", "wait 1");
+            Assert.Equal(Vector3.zero, spawn);
+            Assert.NotEqual(spawn, Museum.Rig.position);
         }
 
         // JOBS row 6: in headset mode the press is timed, and press and release must fall on the same target.
