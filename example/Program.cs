@@ -117,9 +117,13 @@ public static class Program
         var text = go.GetComponent<TMP_Text>();
         if (text) extra += $" text=\"{text.text.Replace("\n", "\\n")}\"";
         var r = go.GetComponent<Renderer>();
+        if (r) extra += $" enabled={r.enabled}";
         if (r && r.sharedMaterial) extra += $" color={r.sharedMaterial.color}";
+        var light = go.GetComponent<Light>();
+        if (light) extra += $" enabled={light.enabled} intensity={light.intensity:F2}";
+        if (t.localScale != Vector3.one) extra += $" scale={t.localScale}";
         var video = go.GetComponent<UnityEngine.Video.VideoPlayer>();
-        if (video) extra += $" playing={video.isPlaying} time={video.time:F1}";
+        if (video) extra += $" playing={video.isPlaying} time={video.time:F1} texture={(video.targetTexture ? video.targetTexture.name : "none")}";
         Console.WriteLine($"{name}: active={go.activeInHierarchy} position={t.position} rotation={t.eulerAngles}{extra}");
     }
 }

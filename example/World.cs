@@ -25,7 +25,7 @@ public static class World
         Host.Resource("Venus Mixer", Host.Mixer("Venus Mixer", new[] { "Master", "SFX" }, new[] { "Default", "Video" }));
         Host.Resource("Audio Player", Host.Prefab(() => new GameObject("Audio Player", typeof(AudioPlayer))));
         Host.Resource("ShaderCollection-Mobile", new ShaderVariantCollection { name = "ShaderCollection-Mobile" });
-        foreach (var pano in new[] { "Panos/Pottery", "Panos/Ladder", "Panos/Noravank1", "Panos/Noravank2", "Panos/Areni1" })
+        foreach (var pano in new[] { "Panos/Pottery", "Panos/Ladder", "Panos/Chalice", "Panos/Noravank1", "Panos/Noravank2", "Panos/Areni1" })
             foreach (var eye in new[] { "_L", "_R" }) Host.Resource(pano + eye, new Texture2D(8, 4) { name = pano + eye });
 
         Host.Scene(0, "Boot", () =>
@@ -59,6 +59,14 @@ public static class World
     }
 
     static Material Mat(string name) => new Material(Shader.Find("Standard")) { name = name };
+
+    /// <summary>A skybox material: the engine's skybox shaders all have an exposure.</summary>
+    static Material Sky(string name)
+    {
+        var m = new Material(Shader.Find("Skybox/6 Sided")) { name = name };
+        m.SetFloat("_Exposure", 1f);
+        return m;
+    }
 
     static T Asset<T>(params object[] fields) where T : ScriptableObject => With(ScriptableObject.CreateInstance<T>(), fields);
 
@@ -119,7 +127,7 @@ public static class World
         body.center = new Vector3(0, 1, 0);
         body.radius = 0.3f;
         rig.layer = 2;
-        var materials = Asset<PlatformDependentMaterials>("Materials", new[] { new PlatformDependentMaterial { Material = Mat("Terrain"), MobileShader = Shader.Find("Mobile/Diffuse") } });
+        var materials = Asset<PlatformDependentMaterials>("Materials", new[] { With(new PlatformDependentMaterial { Material = Mat("Terrain"), MobileShader = Shader.Find("Mobile/Diffuse") }, "_defaultShader", Shader.Find("Standard")) });
         var floor = Obj("Floor Offset", root);
         Add<PlayerManager>(rig, "_playerModulePrefab", Module(), "_movementControllerPrefab", Movement(), "_raycastControllerPrefab", Raycaster(),
             "_playerMenuPrefab", Menu(), "platformDependentMaterials", materials, "playerCollider", body, "floor", floor.transform);
@@ -138,7 +146,7 @@ public static class World
         Camera Eye(string n, StereoTargetEyeMask mask)
         {
             var go = Obj(n, cameras);
-            go.AddComponent<Skybox>().material = Mat(n + " Skybox");
+            go.AddComponent<Skybox>().material = Sky(n + " Skybox");
             var cam = go.AddComponent<Camera>();
             cam.stereoTargetEye = mask;
             return cam;
@@ -147,7 +155,7 @@ public static class World
         var right = Eye("Right Eye", StereoTargetEyeMask.Right);
         Add<SkyboxViewer>(Obj("Skybox Viewer", root), "m_LeftEyeCamera", left, "m_RightEyeCamera", right,
             "m_LeftEyeSkybox", left.GetComponent<Skybox>(), "m_RightEyeSkybox", right.GetComponent<Skybox>(),
-            "m_HiddenInSkybox", (LayerMask)(1 << 0), "videoMaterial", Mat("Video Skybox"));
+            "m_HiddenInSkybox", (LayerMask)(1 << 0), "videoMaterial", Sky("Video Skybox"));
         left.GetComponent<Skybox>().enabled = right.GetComponent<Skybox>().enabled = false;
 
         var fader = Obj("Fader", root);
@@ -159,11 +167,12 @@ public static class World
 
         var tutorialMenu = Obj("Tutorial Menu", root);
         tutorialMenu.SetActive(false);
-        Add<TextTutorialManager>(Obj("Text Tutorial", root), "_tutorialMenu", tutorialMenu,
+        var textTutorial = Add<TextTutorialManager>(Obj("Text Tutorial", root), "_tutorialMenu", tutorialMenu,
             "_tutorialText", Text<TextMeshProUGUI>("Tutorial Text", tutorialMenu.transform),
             "_tutorialItems", new System.Collections.Generic.List<TextTutorialItem> {
                 new TextTutorialItem { Text = "Tap to look around." },
                 new TextTutorialItem { Text = "Press Escape to put on the headset.", VRToggleable = true } });
+        Button("Tutorial Next", tutorialMenu.transform, new Vector3(0.3f, 0, 0), textTutorial, "NextTutorialItem");
 
         SoundEffect Cue(string n) => Asset<SoundEffect>("_clips", new[] { new AudioClipSettings { AudioClip = Host.Clip(n, 0.5f) } });
         Add<AudioManager>(rig, "discoveredObject", Cue("Discovered"), "audioPlaybackPlay", Cue("Playback Play"), "audioPlaybackStop", Cue("Playback Stop"),
@@ -225,7 +234,8 @@ public static class World
         var go = Obj("Menu");
         var menu = go.AddComponent<MenuManager>();
         var t = go.transform;
-        var head = Obj("Menu Point", t, new Vector3(0, 1.6f, 1.5f));
+        // The menu opens in front of the gaze: its point rides on the head camera.
+        var head = Obj("Menu Point", Obj("Head Anchor", t).AddComponent<AttachToCamera>().transform, new Vector3(0, 0, 1.5f));
         var aligned = Obj("Aligned Menu Point", t, new Vector3(0, 1.6f, 1.5f));
         var main = Obj("Main View", t);
         main.AddComponent<SimpleAnimations>();
@@ -292,7 +302,8 @@ public static class World
 
     static void Nexus()
     {
-        Level(new Vector3(0, 1.75f, 0), "levelEnter", Host.Clip("Nexus Welcome", 2f));
+        Level(new Vector3(0, 1.75f, 0), "levelEnter", Host.Clip("Nexus Welcome", 2f), "_showTutorial", true);
+        RenderSettings.skybox = Sky("Nexus Sky");
         Floor(null, Vector3.zero, 60);
         var gallery = Obj("Gallery");
         GameObject[] Display(string site, int n)
@@ -305,8 +316,8 @@ public static class World
         Obj("Collectible Manager").AddComponent<CollectibleManager>();
         var wing = Obj("Areni Wing", null, new Vector3(0, 0, 20));
         var toggles = Add<ToggleCollection>(Obj("Noravank Props"), "GameObjectsToToggle", new System.Collections.Generic.List<GameObject> { Obj("Noravank Sign") });
-        var chunks = Add<ChunkLoader>(Obj("Chunk Loader"), "ChunkSceneIndices", new[] { 5, 6 }, "GearSkyboxes", new[] { Mat("Noravank Sky"), Mat("Areni Sky") },
-            "RiftSkyboxes", new[] { Mat("Noravank Sky HD"), Mat("Areni Sky HD") }, "toggleCollection", toggles);
+        var chunks = Add<ChunkLoader>(Obj("Chunk Loader"), "ChunkSceneIndices", new[] { 5, 6 }, "GearSkyboxes", new[] { Sky("Noravank Sky"), Sky("Areni Sky") },
+            "RiftSkyboxes", new[] { Sky("Noravank Sky HD"), Sky("Areni Sky HD") }, "toggleCollection", toggles);
         var door = Box("Areni Door", null, new Vector3(0, 1.6f, 6), new Vector3(1, 2, 0.2f));
         var teleport = Add<TeleportToPoint>(door, "_teleportPoint", wing.transform);
         Host.Listen(teleport, "OnChunkLoad", chunks, "LoadChunk", 1);
@@ -316,10 +327,15 @@ public static class World
         Host.Listen(portal.AddComponent<Interactable>(), "onInteract", request, "LoadLevel");
 
         var hall = Obj("Hall", null, new Vector3(-6, 0, 0));
-        Obj("Map", hall.transform, new Vector3(0, 1, 0)).AddComponent<NexusMapScript>();
+        var map = Box("Map", hall.transform, new Vector3(0, 1, 0), new Vector3(1, 0.2f, 1));
+        map.AddComponent<NexusMapScript>();
         var holo = Obj("Hologram", hall.transform, new Vector3(0, 2, 0));
         holo.AddComponent<MeshRenderer>().sharedMaterial = Mat("Hologram");
-        holo.AddComponent<GalleryHologram>();
+        var hologram = holo.AddComponent<GalleryHologram>();
+        // Gazing at the map shows the hologram above it.
+        var mapGaze = map.AddComponent<GazeTarget>();
+        Host.Listen(mapGaze, "_onBeginGaze", hologram, "SetActive", true);
+        Host.Listen(mapGaze, "_onEndGaze", hologram, "SetActive", false);
         var mini = Obj("Miniature", hall.transform, new Vector3(0, 1, 2));
         mini.AddComponent<MeshRenderer>();
         mini.AddComponent<MiniatureRenderer>();
@@ -328,7 +344,7 @@ public static class World
         slides.sharedMaterial = Mat("Slides");
         Add<VideoSlideshow>(screen, "_renderer", slides, "_slideTextures", new[] { new Texture2D(4, 4) { name = "Slide 1" }, new Texture2D(4, 4) { name = "Slide 2" } });
         var audio = Add<NexusExhibitAudio>(Obj("Exhibit Audio"), "lobbySfxParent", Obj("Lobby Sfx").transform);
-        var zone = Box("Hall Zone", hall.transform, new Vector3(0, 1, 0), new Vector3(4, 3, 4));
+        var zone = Box("Hall Zone", hall.transform, new Vector3(0, 1, 0), new Vector3(4, 3, 4), 2);
         zone.GetComponent<BoxCollider>().isTrigger = true;
         Add<NexusHallCollider>(zone, "exhibitAudio", audio);
     }
@@ -347,12 +363,17 @@ public static class World
         }
         for (int i = 0; i < count; i++) Host.Set(hotspots[i], "_visibleHotspots", count > 1 ? new[] { hotspots[(i + 1) % count] } : new PanoramaHotspot[0]);
         Add<PanoramaHotspotManager>(Obj($"{site} Hotspots"), "_hotspotsInSite", hotspots, "_openingHotspot", hotspots[0]);
+        if (site != "Noravank") return;
+        var chalice = Collectible("Chalice", new Vector3(4, 1.4f, 2), 1, new Speaker { Name = "Curator", Title = "Museum curator", Photo = new Sprite { name = "Curator" } }, "Panos/Chalice", site);
+        // Collecting resets the font styles of the site it is in.
+        Add<SiteManager>(Obj("Site Manager"), "siteName", "Noravank Monastery", "siteKey", site, "sites", new NarrationTrigger[0], "panos", new[] { chalice });
     }
 
     static void Site()
     {
         var enter = Host.Clip("Mesa Verde Welcome", 2f);
         Level(new Vector3(0, 1.75f, 0), "levelEnter", enter, "levelExit", Host.Clip("Mesa Verde Farewell", 2f));
+        RenderSettings.skybox = Sky("Mesa Verde Sky");
         Floor(null, new Vector3(0, 0, 0), 60);
         Box("Low Ceiling", null, new Vector3(10, 1.5f, 0), new Vector3(4, 0.2f, 4), CrouchLayer);
         var gallery = Obj("Gallery").AddComponent<GalleryManager>();
@@ -384,7 +405,7 @@ public static class World
             containers.Add(Add<AudioContainer>(entry.gameObject, "site", "MesaVerde", "numberInSite", i + 1, "clip", Host.Clip($"Interview {i + 1}", 4f),
                 "activeUI", active, "checkBox", check));
         }
-        With(narration, "audioClips", containers, "glowColumns", new[] { Glow("Glow", trigger.transform) }, "audioClipsUI", ui, "fontStyles", Styles, "highlight", triggerHighlight);
+        With(narration, "audioClips", containers, "glowColumns", new[] { Glow("Interviews Glow", trigger.transform) }, "audioClipsUI", ui, "fontStyles", Styles, "highlight", triggerHighlight);
 
         Add<SiteManager>(Obj("Site Manager"), "siteName", "Mesa Verde", "siteKey", "MesaVerde", "sites", new[] { narration }, "panos", new[] { pottery, ladder });
         Add<CollectibleManager>(Obj("Collectible Manager"), "collectiblesInSite", new[] { pottery, ladder }, "interviewsInSite", containers.ToArray(),
@@ -400,6 +421,7 @@ public static class World
         var videoObject = Obj("Cliff Palace Video", kiosk.transform);
         var player = videoObject.AddComponent<VideoPlayer>();
         player.clip = Host.Video("Cliff Palace", 6);
+        player.targetTexture = new RenderTexture(1024, 512, 0) { name = "Cliff Palace Texture" };
         var skyVideo = Add<SkyboxVideoObject>(videoObject, "_videoPlayer", player);
         var harold = Button("Harold Kiosk Video", kiosk.transform, new Vector3(-0.3f, 1.4f, 0), skyVideo, "PlayVideo");
         var matteo = Button("Matteo Kiosk Video", kiosk.transform, new Vector3(0.3f, 1.4f, 0), skyVideo, "PlayVideo");
@@ -416,7 +438,11 @@ public static class World
         var sign = Box("Cliff Sign", null, new Vector3(0, 1.6f, 8), new Vector3(1, 0.5f, 0.1f));
         var gaze = Add<GazeTarget>(sign, "_tooltipContent", "Cliff Palace, built around 1200.", "_contextUIPrefab", tooltip.GetComponent<GazeContextUI>());
 
-        var zone = Box("Kiva Zone", null, new Vector3(-12, 1, -6), new Vector3(4, 3, 4));
+        var pad = Box("Kiva Pad", null, new Vector3(-6, 1.6f, -2), new Vector3(1, 0.2f, 1));
+        var padTeleport = Add<TeleportToPoint>(pad, "_teleportPoint", Obj("Kiva Landing", null, new Vector3(-12, 0, -6)).transform);
+        Host.Listen(pad.AddComponent<Interactable>(), "onInteract", padTeleport, "Activate");
+
+        var zone = Box("Kiva Zone", null, new Vector3(-12, 1, -6), new Vector3(4, 3, 4), 2);
         zone.GetComponent<BoxCollider>().isTrigger = true;
         var lamp = Obj("Kiva Lamp", zone.transform).AddComponent<Light>();
         Add<LightController>(zone, "lights", new System.Collections.Generic.List<Light> { lamp }, "objects", new System.Collections.Generic.List<GameObject> { Obj("Kiva Fire", zone.transform) });
@@ -430,17 +456,18 @@ public static class World
         var follower = Add<CameraFollower>(Obj("Follower"), "_snapOnEnable", true, "_interpolatedFollowPerSecond", 4f);
         Obj("Watcher", null, new Vector3(-2, 1.6f, 10)).AddComponent<LerpLookAt>();
         Obj("Scaled Label", null, new Vector3(1, 1.6f, 5)).AddComponent<UIPerspectiveScaler>();
-        Obj("Forward Text").AddComponent<TextMeshPro>().gameObject.AddComponent<EnforceForwardText>();
+        Text<TextMeshPro>("Forward Text", null, "This way").gameObject.AddComponent<EnforceForwardText>();
         var marker = Obj("Marker", null, new Vector3(0, 0.1f, 3));
         marker.AddComponent<MeshRenderer>().sharedMaterial = Mat("Marker");
         var markerColor = marker.AddComponent<SimpleColorRenderer>();
         Host.Listen(gaze, "_onBeginGaze", markerColor, "ShowColor", Color.red);
+        Host.Listen(gaze, "_onBeginGaze", markerColor, "SetActive", true);
         Host.Listen(gaze, "_onEndGaze", markerColor, "SetActive", false);
         Host.Listen(gaze, "onInteract", markerColor, "ShowColor", Color.green);
         Obj("Listener", follower.transform).AddComponent<SmoothAudioListener>();
     }
 
-    static Collectible Collectible(string name, Vector3 position, int number, Speaker speaker, string pano)
+    static Collectible Collectible(string name, Vector3 position, int number, Speaker speaker, string pano, string site = "MesaVerde")
     {
         var go = Obj(name, null, position);
         var model = Obj(name + " Model", go.transform);
@@ -454,9 +481,9 @@ public static class World
         ui.SetActive(false); check.SetActive(false);
         var collectible = go.AddComponent<Collectible>();
         Button(name + " View", ui.transform, Vector3.zero, collectible, "Collect");
-        var data = Asset<CollectibleData>("_title", name, "_speaker", speaker, "_infoText", name + " from the cliff dwellings.", "_site", "MesaVerde",
+        var data = Asset<CollectibleData>("_title", name, "_speaker", speaker, "_infoText", name + " from the cliff dwellings.", "_site", site,
             "_numberInSite", number, "_narration", Host.Clip(name + " Narration", 3f), "_panoTextureTopPath", pano + "_L", "_panoTextureBottomPath", pano + "_R");
-        With(collectible, "Data", data, "panoUI", ui, "audioProgress", progress, "checkBox", check, "glowColumns", new[] { Glow("Glow", go.transform) },
+        With(collectible, "Data", data, "panoUI", ui, "audioProgress", progress, "checkBox", check, "glowColumns", new[] { Glow(name + " Glow", go.transform) },
             "glowBeamColors", Styles, "fontStyles", Styles, "highlight", highlight, "myInfo", new CollectibleInfo { Renderers = new[] { model.GetComponent<Renderer>() }, DefaultMaterials = new Material[0] });
         return collectible;
     }

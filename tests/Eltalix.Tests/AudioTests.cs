@@ -32,7 +32,7 @@ namespace Eltalix.Tests
             Museum.Do("wait 5");
             Assert.Equal("Interview 2", AudioManager.instance.GetNarrationClip().name);
             Assert.True(trigger.siteIsComplete);
-            Assert.Equal(World.Styles.GlowBeamCompletedColor, Museum.Get("Interviews").transform.Find("Glow").GetComponent<Renderer>().materials[1].GetColor("_FColor"));
+            Assert.Equal(World.Styles.GlowBeamCompletedColor, Museum.Get<Renderer>("Interviews Glow").materials[1].GetColor("_FColor"));
         }
 
         // JOBS row 12: the opening hotspot plays after the level-enter narration, shows its panorama and narration; neighbours stay; recorded once.

@@ -34,7 +34,7 @@ namespace Eltalix.Tests
             Assert.Equal(heading, Museum.Rig.rotation);
         }
 
-        // JOBS row 13: the 360 video plays on the skybox with its layout and the video snapshot; at its end the old skybox returns.
+        // JOBS row 13: the learn-more menu opens where the player looks; the 360 video plays on the skybox with its layout and the video snapshot; at its end the old skybox returns.
         [Fact]
         public void TheLearnMoreVideoPlaysOnTheSkyboxAndReturns()
         {
@@ -42,6 +42,8 @@ namespace Eltalix.Tests
             var sky = RenderSettings.skybox;
             Museum.Do("look Learn More", "tap", "wait 0.5");
             Assert.True(MenuManager.IsActive && Museum.Get("Learn More Board").activeSelf);
+            var eye = PlayerManager.instance.RoomScaleCamera;
+            Assert.True(Vector3.Dot(eye.forward, (Museum.Get("Main View").transform.position - eye.position).normalized) > 0.99f);
             MenuManager.instance.__Play360Video("harold");
             Museum.Do("wait 1");
             Assert.Equal("Video Skybox", RenderSettings.skybox.name);
@@ -53,6 +55,13 @@ namespace Eltalix.Tests
             Assert.Same(sky, RenderSettings.skybox);
             Assert.Equal("Default", AudioDirector.Mixer.currentSnapshot.name);
             Assert.False(InputManager.OverrideControls);
+
+            // Leaving the site during a video restores the sky's exposure without a fault.
+            MenuManager.instance.__Play360Video("harold");
+            Museum.Do("wait 1");
+            NexusManager.instance.LoadNexus();
+            Museum.Do("wait 4");
+            Assert.Equal(0, Host.Exceptions);
         }
 
         // JOBS row 14: the always-on menu opens the system menu with the site's progress; pause and play; sightseeing; credits; close.
@@ -76,6 +85,7 @@ namespace Eltalix.Tests
             MenuManager.instance.__ToggleSightseeingMode();
             Assert.True(Museum.Get("Pottery").activeSelf);
             MenuManager.instance.__ShowCreditsBoard();
+            Assert.Equal(-50f, Museum.Get("Credits Text").transform.localPosition.y);
             Museum.Do("wait 3");
             Assert.Equal("Made by the museum team.", Text("Credits Text"));
             Assert.True(Museum.Get("Credits Text").transform.localPosition.y > 0);
@@ -150,13 +160,14 @@ namespace Eltalix.Tests
         {
             Museum.ToNexus();
             string data = Museum.Data;
-            Museum.Collected("Noravank").Add(2);
+            Museum.Do("look Chalice", "tap", "wait 1", "look Chalice View", "tap", "wait 2", "hold 0.5", "wait 1");
+            Assert.Equal(0, Host.Exceptions);
             Host.Pause(true);
             Assert.True(File.Exists(Path.Combine(data, "GalleryCollectibles.fb")));
             Museum.ToNexus(data);
-            Assert.Equal(new[] { 2 }, Museum.Collected("Noravank"));
-            Assert.True(Museum.Get("Noravank Display 2").activeSelf);
-            Assert.False(Museum.Get("Noravank Display 1").activeSelf);
+            Assert.Equal(new[] { 1 }, Museum.Collected("Noravank"));
+            Assert.True(Museum.Get("Noravank Display 1").activeSelf);
+            Assert.False(Museum.Get("Noravank Display 2").activeSelf);
 
             File.WriteAllText(Path.Combine(data, "GalleryCollectibles.fb"), "not a gallery");
             Museum.Boot(data);
@@ -185,22 +196,25 @@ namespace Eltalix.Tests
             Assert.Equal("Heard", SubtitleManager.instance.GetAudioSubtitle());
         }
 
-        // JOBS row 19: the text tutorial begins with the menu override, steps, advances on entering the headset, and ends.
+        // JOBS row 19: the Nexus begins the text tutorial with the menu override; Next steps it, entering the headset ends it.
         [Fact]
         public void TextTutorialStepsAndEnds()
         {
-            Museum.ToSite();
+            Museum.Boot();
+            Museum.Do("wait 4", "tap", "wait 6");
             var tutorial = TextTutorialManager.instance;
-            tutorial.BeginTutorial();
             Assert.True(TextTutorialManager.InTutorial && Museum.Get("Tutorial Menu").activeSelf);
             Assert.Equal("Tap to look around.", Text("Tutorial Text"));
-            Assert.False(Museum.Get("Always On Menu").activeSelf);
+            Museum.Do("ui Menu Button");
+            Assert.False(MenuManager.IsActive);
             tutorial.BeginTutorial();
             Assert.True(Museum.Logged("TextTutorial already in progress"));
-            tutorial.NextTutorialItem();
+            Museum.Do("look Tutorial Next", "tap");
             Assert.Equal("Press Escape to put on the headset.", Text("Tutorial Text"));
             Museum.Do("key Escape");
             Assert.False(TextTutorialManager.InTutorial || Museum.Get("Tutorial Menu").activeSelf);
+            Museum.Do("key Escape", "ui Menu Button");
+            Assert.True(MenuManager.IsActive);
             tutorial.NextTutorialItem();
             Assert.True(Museum.Logged("Not currently in tutorial"));
         }

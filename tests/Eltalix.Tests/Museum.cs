@@ -25,7 +25,7 @@ namespace Eltalix.Tests
         public static void ToNexus(string data = null)
         {
             Boot(data);
-            Do("wait 4", "tap", "wait 6");
+            Do("wait 4", "tap", "wait 6", "look Tutorial Next", "tap", "tap", "head 0 0");
         }
 
         public static void ToSite()

@@ -97,6 +97,8 @@ namespace Eltalix.Tests
             Museum.Do("head 180 0", "wait 0.1");
             Assert.False(tooltip);
             Assert.False(marker.enabled);
+            Museum.Do("look Cliff Sign");
+            Assert.True(marker.enabled);
         }
 
         // JOBS row 8: activating a far interactable snaps the player to the nearest point within reach, facing it.
@@ -111,7 +113,7 @@ namespace Eltalix.Tests
             Assert.Equal(1.38f, Museum.Get("Pottery").transform.position.y, 2);
         }
 
-        // JOBS row 9: tapping the floor teleports behind a fade, keeping the head offset; ButtonLock blocks it.
+        // JOBS row 9: tapping the floor teleports behind a fade, keeping the head offset; ButtonLock blocks it; a pad teleports slowly.
         [Fact]
         public void TappingTheFloorTeleportsThere()
         {
@@ -125,6 +127,12 @@ namespace Eltalix.Tests
             Assert.True(PlayerManager.instance.movementController.IsTeleporting);
             Museum.Do("wait 0.5");
             Assert.Equal(1.6f / Mathf.Tan(30 * Mathf.Deg2Rad), Museum.Rig.position.z, 1);
+
+            // A teleport pad without a chunk load moves the player slowly.
+            Museum.Do("look Kiva Pad", "tap", "wait 0.3");
+            Assert.NotEqual(new Vector3(-12, 0, -6), Museum.Rig.position);
+            Museum.Do("wait 3");
+            Assert.Equal(new Vector3(-12, 0, -6), Museum.Rig.position);
         }
 
         // JOBS row 9: a swipe turns 45 degrees behind a fade; crouching under a low ceiling cannot be undone.
@@ -190,7 +198,7 @@ namespace Eltalix.Tests
         public void TheBeamLeadsToTheNearestItemStillToCollect()
         {
             Museum.ToSite();
-            Renderer Beam(string item) => Museum.Get(item).transform.Find("Glow").GetComponent<Renderer>();
+            Renderer Beam(string item) => Museum.Get<Renderer>(item + " Glow");
             Assert.True(Beam("Pottery").enabled);
             Assert.False(Beam("Interviews").enabled || Beam("Ladder").enabled);
             Museum.Do("look Pottery", "tap", "wait 0.5", "look Pottery View", "tap", "wait 1");

@@ -19,12 +19,15 @@ namespace Eltalix.Tests
             var player = PlayerManager.instance;
             Assert.True(player.PlayerModule && player.movementController && player.raycastController && player.PlayerMenu);
             Assert.Equal(Camera.main.transform, player.RoomScaleCamera);
-            Assert.Equal("Mobile/Diffuse", ((PlatformDependentMaterials)typeof(PlayerManager).GetField("platformDependentMaterials",
-                System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(player)).Materials[0].Material.shader.name);
+            var terrain = ((PlatformDependentMaterials)typeof(PlayerManager).GetField("platformDependentMaterials",
+                System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(player)).Materials[0].Material;
+            Assert.Equal("Mobile/Diffuse", terrain.shader.name);
             var director = GameObject.Find("Audio Director");
             Assert.Equal(10, director.GetComponentsInChildren<AudioPlayer>().Length);
             Assert.Equal("SFX", AudioDirector.DefaultGroup.name);
             Assert.True(((ShaderVariantCollection)Resources.Load("ShaderCollection-Mobile")).isWarmedUp);
+            Host.Shutdown();
+            Assert.Equal("Standard", terrain.shader.name);
         }
 
         // JOBS row 1: a missing prefab logs its error and the rest goes on.

@@ -25,8 +25,10 @@ namespace Eltalix.Tests
 
             Assert.False(Museum.Get<Light>("Kiva Lamp").enabled);
             Assert.False(Museum.Get("Kiva Fire").activeSelf);
-            PlayerManager.instance.movementController.MoveTo(new Vector3(-12, 0, -6));
-            Museum.Do("wait 1");
+            // A tap at the floor inside the zone reaches the floor.
+            PlayerManager.instance.movementController.MoveTo(new Vector3(-12, 0, -1));
+            Museum.Do("head 180 17.7", "tap", "wait 1");
+            Assert.Equal(-6f, Museum.Rig.position.z, 0);
             Assert.True(Museum.Get<Light>("Kiva Lamp").enabled);
             Assert.True(Museum.Get("Kiva Fire").activeSelf && Museum.Get("Kiva Ruins").activeSelf);
             PlayerManager.instance.movementController.MoveTo(Vector3.zero);
@@ -51,7 +53,8 @@ namespace Eltalix.Tests
             Host.Step(2);
 
             var body = new GameObject("Body");
-            var look = new GameObject("Look").AddComponent<SimpleSmoothMouseLook>();
+            // Desktop mouse-look sits on the main camera, which it keeps as the only one drawing.
+            var look = new GameObject("Look", typeof(Camera)) { tag = "MainCamera" }.AddComponent<SimpleSmoothMouseLook>();
             look.transform.SetParent(body.transform);
             Host.Step();
             Host.Axis("Mouse X", 10);
@@ -59,6 +62,7 @@ namespace Eltalix.Tests
             Host.Step(5);
             Assert.NotEqual(0f, look.transform.localEulerAngles.y);
             Assert.True(body.transform.position.z > 0);
+            Assert.Equal(0, Host.Exceptions);
 
             var keeper = new GameObject("Keeper").GetOrAddComponent<DontDestroy>();
             Assert.Same(keeper, keeper.gameObject.GetOrAddComponent<DontDestroy>());
@@ -70,7 +74,7 @@ namespace Eltalix.Tests
             Assert.False(body);
         }
 
-        // JOBS row 24: the Nexus hall's map spins, the miniature shows near the camera, the slideshow cycles, the hall moves the lobby sound.
+        // JOBS row 24: the Nexus hall's map spins and its gaze shows the hologram, the miniature shows near the camera, the slideshow cycles, the hall moves the lobby sound.
         [Fact]
         public void NexusHallHelpersDoTheirJobs()
         {
@@ -79,6 +83,10 @@ namespace Eltalix.Tests
             var first = slides.material.mainTexture;
             Assert.NotEqual(0f, Museum.Get("Map").transform.eulerAngles.y);
             Assert.False(Museum.Get<Renderer>("Miniature").enabled && Vector3.Distance(Camera.main.transform.position, Museum.Get("Miniature").transform.position) > 18);
+            Assert.Equal(0f, Museum.Get<Renderer>("Hologram").material.color.a);
+            Museum.Do("key Escape", "look Map", "wait 1");
+            Assert.Equal(0.63f, Museum.Get<Renderer>("Hologram").material.color.a, 2);
+            Museum.Do("head 180 0", "wait 1", "key Escape");
             Assert.Equal(0f, Museum.Get<Renderer>("Hologram").material.color.a);
             PlayerManager.instance.movementController.MoveTo(new Vector3(-6, 0, 0));
             Museum.Do("wait 5");
