@@ -35,7 +35,7 @@ public static class World
         });
         Host.Scene(SceneIndices.INTRO, "Intro", Intro);
         Host.Scene(SceneIndices.NEX, "Nexus", Nexus);
-        Host.Scene(5, "Nexus Chunk Noravank", () => Chunk("Noravank", 2));
+        Host.Scene(5, "Nexus Chunk Noravank", () => { Chunk("Noravank", 2); NoravankCollectible(); });
         Host.Scene(6, "Nexus Chunk Areni", () => Chunk("Areni", 1));
         Host.Scene(SceneIndices.MEV, "MesaVerde", Site);
     }
@@ -363,10 +363,13 @@ public static class World
         }
         for (int i = 0; i < count; i++) Host.Set(hotspots[i], "_visibleHotspots", count > 1 ? new[] { hotspots[(i + 1) % count] } : new PanoramaHotspot[0]);
         Add<PanoramaHotspotManager>(Obj($"{site} Hotspots"), "_hotspotsInSite", hotspots, "_openingHotspot", hotspots[0]);
-        if (site != "Noravank") return;
-        var chalice = Collectible("Chalice", new Vector3(4, 1.4f, 2), 1, new Speaker { Name = "Curator", Title = "Museum curator", Photo = new Sprite { name = "Curator" } }, "Panos/Chalice", site);
-        // Collecting resets the font styles of the site it is in.
-        Add<SiteManager>(Obj("Site Manager"), "siteName", "Noravank Monastery", "siteKey", site, "sites", new NarrationTrigger[0], "panos", new[] { chalice });
+    }
+
+    /// <summary>The Noravank wing's collectible, with the site manager that collecting resets.</summary>
+    static void NoravankCollectible()
+    {
+        var chalice = Collectible("Chalice", new Vector3(4, 1.4f, 2), 1, new Speaker { Name = "Curator", Title = "Museum curator", Photo = new Sprite { name = "Curator" } }, "Panos/Chalice", "Noravank");
+        Add<SiteManager>(Obj("Site Manager"), "siteName", "Noravank Monastery", "siteKey", "Noravank", "sites", new NarrationTrigger[0], "panos", new[] { chalice });
     }
 
     static void Site()
