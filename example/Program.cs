@@ -72,6 +72,10 @@ public static class Program
                 else { Host.PointerDown(target); Host.Step(2); }
                 break;
             case "show": Show(arg); break;
+            case "sky":
+                var sky = RenderSettings.skybox;
+                Console.WriteLine(sky ? $"sky: {sky.name} texture={(sky.mainTexture ? sky.mainTexture.name : "none")}" : "sky: none");
+                break;
             case "pause": Host.Pause(true); Host.Step(); break;
             case "resume": Host.Pause(false); Host.Step(); break;
             case "quit": return false;

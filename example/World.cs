@@ -13,12 +13,15 @@ public static class World
     public const int MovementLayer = 8, CrouchLayer = 9;
 
     public static FontStyles Styles;
+    // The 360 video's render texture: one asset, drawn into by the site's player and shown by the rig's video skybox.
+    static RenderTexture VideoTexture;
 
     public static void Register()
     {
         Host.Layer("MovementColliders", MovementLayer);
         Host.Layer("CrouchColliders", CrouchLayer);
         Styles = ScriptableObject.CreateInstance<FontStyles>();
+        VideoTexture = new RenderTexture(1024, 512, 0) { name = "Cliff Palace Texture" };
 
         Host.Resource("PlayerRig", Host.Prefab(Rig));
         Host.Resource("NexusManager", Host.Prefab(() => { var go = new GameObject("NexusManager"); go.AddComponent<NexusManager>(); return go; }));
@@ -153,9 +156,11 @@ public static class World
         }
         var left = Eye("Left Eye", StereoTargetEyeMask.Left);
         var right = Eye("Right Eye", StereoTargetEyeMask.Right);
+        var videoSky = Sky("Video Skybox");
+        videoSky.mainTexture = VideoTexture;
         Add<SkyboxViewer>(Obj("Skybox Viewer", root), "m_LeftEyeCamera", left, "m_RightEyeCamera", right,
             "m_LeftEyeSkybox", left.GetComponent<Skybox>(), "m_RightEyeSkybox", right.GetComponent<Skybox>(),
-            "m_HiddenInSkybox", (LayerMask)(1 << 0), "videoMaterial", Sky("Video Skybox"));
+            "m_HiddenInSkybox", (LayerMask)(1 << 0), "videoMaterial", videoSky);
         left.GetComponent<Skybox>().enabled = right.GetComponent<Skybox>().enabled = false;
 
         var fader = Obj("Fader", root);
@@ -260,7 +265,8 @@ public static class World
         Button("Reset Orientation", b, new Vector3(0.4f, -0.3f, 0), menu, "__ResetOrientation");
         Button("Reset Collectibles", b, new Vector3(0, -0.45f, 0), menu, "__ResetCollectibles");
         Button("Credits Button", b, new Vector3(0.4f, -0.45f, 0), menu, "__ShowCreditsBoard");
-        Button("Close Button", b, new Vector3(0.6f, 0.4f, 0), menu, "__CloseMenu");
+        // The close control sits on the view, so every board (main, learn more, credits) can close the menu.
+        Button("Close Button", mv, new Vector3(0.6f, 0.4f, 0), menu, "__CloseMenu");
         Button("Harold Video", learnMore.transform, new Vector3(-0.2f, 0, 0), menu, "__Play360Video", "harold");
         Button("Matteo Video", learnMore.transform, new Vector3(0.2f, 0, 0), menu, "__Play360Video", "matteo");
         var credit = Text<TextMeshProUGUI>("Credits Text", credits.transform);
@@ -424,7 +430,7 @@ public static class World
         var videoObject = Obj("Cliff Palace Video", kiosk.transform);
         var player = videoObject.AddComponent<VideoPlayer>();
         player.clip = Host.Video("Cliff Palace", 6);
-        player.targetTexture = new RenderTexture(1024, 512, 0) { name = "Cliff Palace Texture" };
+        player.targetTexture = VideoTexture;
         var skyVideo = Add<SkyboxVideoObject>(videoObject, "_videoPlayer", player);
         var harold = Button("Harold Kiosk Video", kiosk.transform, new Vector3(-0.3f, 1.4f, 0), skyVideo, "PlayVideo");
         var matteo = Button("Matteo Kiosk Video", kiosk.transform, new Vector3(0.3f, 1.4f, 0), skyVideo, "PlayVideo");

@@ -13,6 +13,7 @@ public class LightController : MonoBehaviour
     List<GameObject> objects;
 
     List<float> intensities;
+    Coroutine lightLerp;
 
     private void Awake()
     {
@@ -35,8 +36,9 @@ public class LightController : MonoBehaviour
     {
         if(other == target)
         {
-            StopCoroutine("LightLerp");
-            StartCoroutine(LightLerp(lights, intensities, true));
+            if (lightLerp != null)
+                StopCoroutine(lightLerp);
+            lightLerp = StartCoroutine(LightLerp(lights, intensities, true));
 
             foreach (GameObject go in objects)
                 go.SetActive(true);
@@ -47,8 +49,9 @@ public class LightController : MonoBehaviour
     {
         if (other == target)
         {
-            StopCoroutine("LightLerp");
-            StartCoroutine(LightLerp(lights, intensities, false));
+            if (lightLerp != null)
+                StopCoroutine(lightLerp);
+            lightLerp = StartCoroutine(LightLerp(lights, intensities, false));
 
             foreach(GameObject go in objects)
                 go.SetActive(false);

@@ -47,6 +47,7 @@ namespace Eltalix.Tests
             MenuManager.instance.__Play360Video("harold");
             Museum.Do("wait 1");
             Assert.Equal("Video Skybox", RenderSettings.skybox.name);
+            Assert.Same(Museum.Get<UnityEngine.Video.VideoPlayer>("Cliff Palace Video").targetTexture, RenderSettings.skybox.mainTexture);
             Assert.Equal(2, RenderSettings.skybox.GetInt("_Layout"));
             Assert.Equal("Video", AudioDirector.Mixer.currentSnapshot.name);
             Assert.True(Museum.Get<UnityEngine.Video.VideoPlayer>("Cliff Palace Video").isPlaying);
@@ -55,6 +56,10 @@ namespace Eltalix.Tests
             Assert.Same(sky, RenderSettings.skybox);
             Assert.Equal("Default", AudioDirector.Mixer.currentSnapshot.name);
             Assert.False(InputManager.OverrideControls);
+            // The menu closes from its Learn More board, and the always-on menu returns.
+            Museum.Do("look Close Button", "tap", "wait 0.5");
+            Assert.False(MenuManager.IsActive);
+            Assert.True(Museum.Get("Always On Menu").activeSelf);
 
             // Leaving the site during a video restores the sky's exposure without a fault.
             MenuManager.instance.__Play360Video("harold");
@@ -91,7 +96,7 @@ namespace Eltalix.Tests
             Assert.True(Museum.Get("Credits Text").transform.localPosition.y > 0);
             MenuManager.instance.SetSpeakerPortrait(null);
             Assert.Equal("Narrator", Museum.Get<UnityEngine.UI.Image>("Speaker Portrait").sprite.name);
-            MenuManager.instance.__CloseMenu();
+            Museum.Do("look Close Button", "tap", "wait 0.5");
             Assert.False(MenuManager.IsActive || Museum.Get("Main View").activeSelf);
             Assert.True(Museum.Get("Always On Menu").activeSelf);
         }

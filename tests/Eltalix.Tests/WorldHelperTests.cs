@@ -31,8 +31,16 @@ namespace Eltalix.Tests
             Assert.Equal(-6f, Museum.Rig.position.z, 0);
             Assert.True(Museum.Get<Light>("Kiva Lamp").enabled);
             Assert.True(Museum.Get("Kiva Fire").activeSelf && Museum.Get("Kiva Ruins").activeSelf);
+            // A step out and back within the lamp's fade ends with the lamp on; out, it ends off.
             PlayerManager.instance.movementController.MoveTo(Vector3.zero);
-            Museum.Do("wait 1");
+            Museum.Do("wait 0.3");
+            PlayerManager.instance.movementController.MoveTo(new Vector3(-12, 0, -6));
+            Museum.Do("wait 2");
+            Assert.True(Museum.Get<Light>("Kiva Lamp").enabled);
+            Assert.Equal(1f, Museum.Get<Light>("Kiva Lamp").intensity);
+            PlayerManager.instance.movementController.MoveTo(Vector3.zero);
+            Museum.Do("wait 2");
+            Assert.False(Museum.Get<Light>("Kiva Lamp").enabled);
             Assert.False(Museum.Get("Kiva Fire").activeSelf || Museum.Get("Kiva Ruins").activeSelf);
         }
 
