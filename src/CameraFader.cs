@@ -138,7 +138,7 @@ public class CameraFader : MonoBehaviour
             _currentColor = Color.Lerp( startColor, targetColor, t/duration );
             yield return null;
         }
-
+        _currentColor = targetColor;
     }
 
     /// <summary>
@@ -168,8 +168,7 @@ public class CameraFader : MonoBehaviour
         // The callback runs at full cover, the point for swapping scenes unseen.
         callback?.Invoke();
 
-        // FadeRoutine handles a zero outDuration by skipping its loop, which leaves the blink
-        // color showing.
+        // FadeRoutine skips its loop for a zero outDuration and clears the blink color at once.
         yield return FadeRoutine(Color.clear, outDuration);
     }
 }

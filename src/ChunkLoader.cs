@@ -31,6 +31,7 @@ public class ChunkLoader : MonoBehaviour
         }
 
         isChunkLoading = true;
+        IsLoadingChunk = true;
         StopAllCoroutines();
         StartCoroutine(LoadChunkCR(chunk));
     }
@@ -62,8 +63,10 @@ public class ChunkLoader : MonoBehaviour
             while (async != null && !async?.isDone == true) yield return null;
         }
         
-        // Additive mode keeps the base scene loaded beside the chunk.
-        async = SceneManager.LoadSceneAsync(chunkSceneIndex, LoadSceneMode.Additive);
+        // Additive mode keeps the base scene loaded beside the chunk. A chunk that is still loaded
+        // is kept as it is, not loaded a second time.
+        if (!SceneManager.GetSceneByBuildIndex(chunkSceneIndex).isLoaded)
+            async = SceneManager.LoadSceneAsync(chunkSceneIndex, LoadSceneMode.Additive);
         while (async != null && !async?.isDone == true) yield return null;
 
         
@@ -85,6 +88,7 @@ public class ChunkLoader : MonoBehaviour
         // The flag is static, so it blocks a second load from any ChunkLoader instance until this
         // one finishes.
         isChunkLoading = false;
+        IsLoadingChunk = false;
     }
 
     public static int GetActiveChunkSceneIndex()

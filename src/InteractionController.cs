@@ -88,11 +88,12 @@ public class InteractionController : MonoBehaviour
     {
         Vector3 interactionPosition = hit.point;
 
-        // This matches only when the hit collider sits on the Interactable's own object. In that
-        // case the branch below calls Hover again in the same call.
+        // This matches only when the hit collider sits on the Interactable's own object, which is
+        // then the current one, so the hover goes on once and the lookup below is skipped.
         if (_cacheInteractableGameObject == hit.collider.gameObject)
         {
             ContinueHover(interactionPosition);
+            return;
         }
 
         Eltalix.Interactable interactable = GetInteractable(hit.transform);

@@ -178,10 +178,12 @@ public class MovementController : MonoBehaviour {
 
         VRPlatformManager.CurrentPlatform.TryRecenterPose();
 
-        // The rig is raised back out of crouch, but m_Crouching stays true, so the next MoveTo
-        // still applies the crouch offset.
-        if (m_Crouching)
+        // The rig is raised back out of crouch and stands, so the next MoveTo applies no crouch
+        // offset.
+        if (m_Crouching) {
             _rigTransform.position -= m_CrouchingChange;
+            m_Crouching = false;
+        }
 
         MenuManager.instance.ShowMainBoard();
 

@@ -141,14 +141,14 @@ public class NarrationTrigger : SnapMovementInteractable, ICollectible
     }
 
     /// <summary>
-    /// Sets the completed colour and full alpha on every column whatever the result. Only the child
+    /// Sets the completed colour and full alpha on every column once the site is complete. The child
     /// collectible renderers reflect siteIsComplete.
     /// </summary>
     private void CheckForCompletion()
     {
         GetCompletionStatus();
 
-        for (int i = 0; i < glowColumns.Length; ++i)
+        for (int i = 0; siteIsComplete && i < glowColumns.Length; ++i)
         {
             glowColumns[i].materials[1].SetColor("_FColor", FontStyles.Instance.GlowBeamCompletedColor);
             glowColumns[i].materials[1].SetFloat("_Alpha", 1.0f);
@@ -165,14 +165,15 @@ public class NarrationTrigger : SnapMovementInteractable, ICollectible
     }
 
     /// <summary>
-    /// A site missing from siteInterviews makes the indexer throw KeyNotFoundException rather than
-    /// return false. An empty clip list counts as complete.
+    /// A site missing from siteInterviews has none heard, so it is not complete. An empty clip list
+    /// counts as complete.
     /// </summary>
     public bool GetCompletionStatus()
     {
         for (int i = 0; i < audioClips.Count; ++i)
         {
-            if (GalleryManager.instance.CollectionData.siteInterviews[audioClips[i].site].Contains(audioClips[i].numberInSite) == false)
+            List<int> heard;
+            if (GalleryManager.instance.CollectionData.siteInterviews.TryGetValue(audioClips[i].site, out heard) == false || heard.Contains(audioClips[i].numberInSite) == false)
             {
                 siteIsComplete = false;
                 return false;
@@ -297,7 +298,7 @@ public class NarrationTrigger : SnapMovementInteractable, ICollectible
             }
         }
         //--code to play next narration if it's not manually paused
-        if (tempInt < audioClips.Count - 1 && tempInt != -1 && (Time.time - _timeStarted / _cachedNarrationLength) >= 1.0 && AudioManager.instance.isPaused == false)
+        if (tempInt < audioClips.Count - 1 && tempInt != -1 && ((Time.time - _timeStarted) / _cachedNarrationLength) >= 1.0 && AudioManager.instance.isPaused == false)
         {
             // Stopping all coroutines here also ends this one, so nothing after PlayNarration in
             // this routine runs.

@@ -23,7 +23,7 @@ public class Serializer
 
     public static void Save<T>(string filename, T data) where T : class
     {
-        using (Stream stream = File.OpenWrite(filename)) {
+        using (Stream stream = File.Create(filename)) {
             BinaryFormatter formatter = new BinaryFormatter();
             formatter.Serialize(stream, data);
         }

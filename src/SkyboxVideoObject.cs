@@ -22,15 +22,17 @@ public class SkyboxVideoObject : MonoBehaviour
 			_videoPlayer.loopPointReached += LoopPointReached;
 		}
 
-		// Volume is read from the player's first audio track target; 0.5 is used when none is
-		// assigned.
-		_defaultVolume = _videoPlayer.GetTargetAudioSource((ushort)0)
+		// Volume is read from the player's first audio track target; 0.5 is used when there is no
+		// player or no target.
+		_defaultVolume = _videoPlayer && _videoPlayer.GetTargetAudioSource((ushort)0)
 			? _videoPlayer.GetTargetAudioSource((ushort)0).volume
 			: 0.5f;
 	}
 
     private void OnDestroy()
     {
+        if (_videoPlayer)
+            _videoPlayer.loopPointReached -= LoopPointReached;
     }
 
     private void LoopPointReached(VideoPlayer source)

@@ -10,6 +10,7 @@ public class SubtitleManager : MonoBehaviour
     private string audioSubtitle;
     public static SubtitleManager instance;
     Coroutine _coroutine;
+    Coroutine _hideCoroutine;
 
     void Start()
     {
@@ -49,8 +50,6 @@ public class SubtitleManager : MonoBehaviour
 
     private IEnumerator SubtitleCR(string subtitle, bool autoHide, bool isAudio = false)
     {
-        StopCoroutine(HideSubtitleCR());
-
         // During the tutorial or for audio, the text is only stored for GetAudioSubtitle, not
         // displayed.
         if (TextTutorialManager.InTutorial || isAudio) {
@@ -58,6 +57,9 @@ public class SubtitleManager : MonoBehaviour
             yield return null;
         }
         else {
+            // A hide still fading out would otherwise deactivate this subtitle.
+            if (_hideCoroutine != null)
+                StopCoroutine(_hideCoroutine);
             audioSubtitle = subtitle;
             subtitleText.gameObject.SetActive(true);
             subtitleText.text = subtitle;
@@ -84,7 +86,9 @@ public class SubtitleManager : MonoBehaviour
     public void HideSubtitle()
     {
         if (subtitleText.gameObject.activeSelf) {
-            StartCoroutine(HideSubtitleCR());
+            if (_hideCoroutine != null)
+                StopCoroutine(_hideCoroutine);
+            _hideCoroutine = StartCoroutine(HideSubtitleCR());
         }
     }
 

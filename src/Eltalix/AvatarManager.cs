@@ -17,6 +17,7 @@ namespace Eltalix
         [SerializeField] private RaycastController raycastController = null;
 
         public bool isValid = true;
+        private bool wasValid = true;
 
         private void Awake()
         {
@@ -95,15 +96,18 @@ namespace Eltalix
                 }
             }
 
+            // Shown once when it turns invalid, and hidden once when it is valid again, so other
+            // subtitles are left alone.
             if (isValid)
             {
-                SubtitleManager.instance.HideSubtitle();
+                if (!wasValid)
+                    SubtitleManager.instance.HideSubtitle();
             }
-            else
+            else if (wasValid)
             {
-                // Shown every frame while invalid, and hidden every frame once valid again.
                 SubtitleManager.instance.ShowSubtitle("<b>Low Ceiling</b>\n" + Eltalix.InputManager.ControlNames.crouchButton + " to move.", false, false);
             }
+            wasValid = isValid;
         }
     }
 }

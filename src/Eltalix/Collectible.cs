@@ -32,6 +32,7 @@ namespace Eltalix
         public Transform jumpToPoint;
 
         private float t = 0;
+        private Coroutine activeAnimation;
 
         public override void Interact()
         {
@@ -64,10 +65,10 @@ namespace Eltalix
             BeamController.GetNextCollectibles();
             MaterialChange();
             
-            // StopCoroutine with a fresh enumerator does not stop the running one, so two
-            // animations can overlap.
-            StopCoroutine(ActiveAnimation());
-           StartCoroutine(ActiveAnimation());
+            // The running animation is stopped first, so two never overlap.
+            if (activeAnimation != null)
+                StopCoroutine(activeAnimation);
+            activeAnimation = StartCoroutine(ActiveAnimation());
 
             // Adding is idempotent: the site list is created on first use and duplicate numbers
             // are skipped.
@@ -104,7 +105,9 @@ namespace Eltalix
                 AudioManager.instance.AudioPlaybackPlay(transform.position);
                 ResetUI();
                 panoUI.SetActive(true);
-                StartCoroutine(ActiveAnimation());
+                if (activeAnimation != null)
+                    StopCoroutine(activeAnimation);
+                activeAnimation = StartCoroutine(ActiveAnimation());
             }
         }
 

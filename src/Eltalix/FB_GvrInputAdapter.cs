@@ -231,8 +231,9 @@ namespace Eltalix
             UpdateVRToggle();
             UpdateAdvancedTouch();
 
-            // Without a valid touch, skip-intro and the timed back button are not updated.
-            if (!_touchIsValid) { 
+            // Without a valid touch, skip-intro and the timed back button are not updated, but for
+            // the release frame, which ends the touch and gives them their up.
+            if (!_touchIsValid && !Input.GetMouseButtonUp(0)) { 
                 return; 
             }
 

@@ -7,9 +7,9 @@ namespace Eltalix {
         [SerializeField] private GameObject _loadingScreenWindows;
 
         /// <summary>
-        /// Returns the mobile loading screen whichever platform is running.
+        /// Returns the mobile loading screen on a mobile platform and the desktop one elsewhere.
         /// </summary>
-        private GameObject _overlayObject { get { return _loadingScreenMobile; } }
+        private GameObject _overlayObject { get { return Application.isMobilePlatform ? _loadingScreenMobile : _loadingScreenWindows; } }
 
         /// <summary>
         /// Shows or hides the overlay when the base controller asks for it.

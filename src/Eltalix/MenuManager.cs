@@ -189,6 +189,7 @@ namespace Eltalix {
         private NarrationTrigger _activeSite;
         float currentClipProgress = 0;
         Coroutine audioCoroutine;
+        Coroutine creditsCoroutine;
         Interactable billVideo;
         Interactable francescoVideo;
         bool confirmClear = false;
@@ -373,10 +374,10 @@ namespace Eltalix {
             // The text is reloaded from the asset before the roll starts, so the text height that
             // RollCredits reads matches the full credits.
             creditsTextMesh.text = creditsTextAsset.text;
-            // This stops every coroutine on this component, not only a running credits roll. That
-            // includes a pending SiteComplete.
-            StopAllCoroutines();
-            StartCoroutine(RollCredits());
+            // Only a running credits roll is stopped; a pending SiteComplete goes on.
+            if (creditsCoroutine != null)
+                StopCoroutine(creditsCoroutine);
+            creditsCoroutine = StartCoroutine(RollCredits());
         }
 
         public void __ShowHelpBoard () {
@@ -409,10 +410,11 @@ namespace Eltalix {
             learnMoreBoard.SetActive(false);
             creditsTextMesh.text = creditsTextAsset.text;
             creditsBoard.SetActive(true);
-            // Restarting the roll resets the text to its start position. Without
-            // StopAllCoroutines, two rolls would fight over the same position.
-            StopAllCoroutines();
-            StartCoroutine(RollCredits());
+            // Restarting the roll resets the text to its start position. The running roll is
+            // stopped first, so two rolls never fight over the same position.
+            if (creditsCoroutine != null)
+                StopCoroutine(creditsCoroutine);
+            creditsCoroutine = StartCoroutine(RollCredits());
         }
 
         /// <summary>

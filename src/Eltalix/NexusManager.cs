@@ -32,11 +32,11 @@ namespace Eltalix
 
         private void Awake()
         {
-            // If an instance already exists, that earlier object is destroyed and this one does
-            // not become the instance.
+            // If an instance already exists, it stays the instance and this later object is
+            // destroyed.
             if (instance)
             {
-                Destroy(instance.gameObject);
+                Destroy(gameObject);
                 return;
             }
 
@@ -82,11 +82,10 @@ namespace Eltalix
 
         void SceneLoaded(Scene scene, LoadSceneMode mode)
         {
+            OnSceneLoaded(scene.buildIndex);
         }
         void SceneUnloaded(Scene scene)
         {
-            // Raises OnSceneLoaded with the index of the scene that was unloaded.
-            OnSceneLoaded(scene.buildIndex);
         }
 
         void Update()
@@ -256,14 +255,17 @@ namespace Eltalix
             SceneManager.SetActiveScene(SceneManager.GetSceneByBuildIndex(nexIndex));
 
             // Build index 3 is not unloaded directly. The chunk scene reported by ChunkLoader is
-            // unloaded instead.
+            // unloaded instead. The single load has unloaded both already, so only a scene still
+            // loaded is unloaded.
             if (sceneToUnload != 3)
             {
-                SceneManager.UnloadSceneAsync(sceneToUnload);
+                if (SceneManager.GetSceneByBuildIndex(sceneToUnload).isLoaded)
+                    SceneManager.UnloadSceneAsync(sceneToUnload);
             }
             else
             {
-                SceneManager.UnloadSceneAsync(ChunkLoader.GetActiveChunkSceneIndex());
+                if (SceneManager.GetSceneByBuildIndex(ChunkLoader.GetActiveChunkSceneIndex()).isLoaded)
+                    SceneManager.UnloadSceneAsync(ChunkLoader.GetActiveChunkSceneIndex());
             }
             Resources.UnloadUnusedAssets();
         }
@@ -290,9 +292,11 @@ namespace Eltalix
             }
             SceneManager.SetActiveScene(SceneManager.GetSceneByBuildIndex(sIndex));
 
+            // As for the Nexus, only a scene that the single load left loaded is unloaded.
             if (sceneToUnload != 3)
             {
-                async = SceneManager.UnloadSceneAsync(sceneToUnload);
+                if (SceneManager.GetSceneByBuildIndex(sceneToUnload).isLoaded)
+                    async = SceneManager.UnloadSceneAsync(sceneToUnload);
                 while (async != null && !async.isDone)
                 {
                     yield return null;
@@ -300,7 +304,8 @@ namespace Eltalix
             }
             else
             {
-                async = SceneManager.UnloadSceneAsync(ChunkLoader.GetActiveChunkSceneIndex());
+                if (SceneManager.GetSceneByBuildIndex(ChunkLoader.GetActiveChunkSceneIndex()).isLoaded)
+                    async = SceneManager.UnloadSceneAsync(ChunkLoader.GetActiveChunkSceneIndex());
                 while (async != null && !async.isDone)
                 {
                     yield return null;
@@ -329,9 +334,10 @@ namespace Eltalix
                 yield return null;
             }
 
-            // Nexus is not unloaded yet to act as the load screen
-
-            async = SceneManager.UnloadSceneAsync(SceneIndices.NEX);
+            // The single load has unloaded the Nexus already; the overlay is the load screen. The
+            // Nexus is unloaded here only if it is still loaded.
+            if (SceneManager.GetSceneByBuildIndex(SceneIndices.NEX).isLoaded)
+                async = SceneManager.UnloadSceneAsync(SceneIndices.NEX);
             while (async != null && !async.isDone)
             {
                 yield return null;                

@@ -69,7 +69,7 @@ namespace Eltalix
 
 		public void AndMove(bool state)
 		{
-			andMove = false;
+			andMove = state;
 		}
 
 		public void ActivateMenu(Vector3 position)
@@ -100,9 +100,9 @@ namespace Eltalix
 
 		private IEnumerator TransitionOutCR()
 		{
-			for (float i = tempCD; i < .5f; i -= 0.05f)
+			for (float i = tempCD; i > .5f; i -= 0.05f)
 			{
-				for (float j = tempFD; i < .5f; j -= 0.05f)
+				for (float j = tempFD; j > .5f; j -= 0.05f)
 				{
 					wsFromDepth.SetFloat("_CD", i);
 					wsFromDepth.SetFloat("_FD", j);
@@ -121,7 +121,7 @@ namespace Eltalix
 		{
 			for (float i = wsFromDepth.GetFloat("_CD"); i < tempCD; i += 0.05f)
 			{
-				for (float j = wsFromDepth.GetFloat("_FD"); i < tempCD; j += 0.05f)
+				for (float j = wsFromDepth.GetFloat("_FD"); j < tempFD; j += 0.05f)
 				{
 					wsFromDepth.SetFloat("_CD", i);
 					wsFromDepth.SetFloat("_FD", j);

@@ -13,6 +13,7 @@ namespace MelteRel
 		private bool isFollowing;
 
 		private float pauseTime;
+		private bool isPaused;
 
 		[SerializeField, ReadOnly] private AnimationCurve _defaultVolumeCurve = new AnimationCurve(
 			                                                                     new Keyframe(0, 1, 0, -1.6F),
@@ -21,7 +22,8 @@ namespace MelteRel
 		[SerializeField, ReadOnly] private AnimationCurve _defaultSpreadCurve = AnimationCurve.Linear(0,0,1,0);
 
 		/// <summary>
-		/// Pause stops the source, so a paused player is not playing and counts as ready here.
+		/// Pause stops the source, so a paused player is not playing and counts as ready here,
+		/// unless it keeps a follow target.
 		/// </summary>
 		public bool IsReady => !AudioSource.isPlaying && !followTarget && !IsReserved;
 		public bool IsReserved { get; private set; }
@@ -59,8 +61,9 @@ namespace MelteRel
 			if (followOffset != Vector3.zero) followPosition += followTarget.TransformDirection(followOffset);
 			transform.position = followPosition;
 			
-			// Dropping the target once the clip ends makes the player ready for the pool again.
-			if (!AudioSource.isPlaying) followTarget = null;
+			// Dropping the target once the clip ends makes the player ready for the pool again. A
+			// paused player keeps its target for UnPause.
+			if (!AudioSource.isPlaying && !isPaused) followTarget = null;
 		}
 
 		public void Follow(Transform newFollowTarget) {
@@ -77,6 +80,7 @@ namespace MelteRel
 			// The resume time is reset even when clip is null. A null clip leaves the previous
 			// clip assigned.
 			pauseTime = 0f;
+			isPaused = false;
 			AudioSource.time = 0f;
 			if (!clip) return;
 			
@@ -96,18 +100,20 @@ namespace MelteRel
 		}
 
 		/// <summary>
-		/// The time is saved and the source stopped rather than paused. UnPause restarts any
-		/// assigned clip from the saved time.
+		/// The time is saved and the source stopped rather than paused. UnPause restarts a clip
+		/// that was playing when paused from the saved time; a clip that had ended stays silent.
 		/// </summary>
 		public void Pause() {
 			if (AudioSource.isPlaying) {
 				pauseTime = AudioSource.time;
+				isPaused = true;
 			}
 			AudioSource.Stop();
 		}
 
 		public void UnPause() {
-			if (AudioSource.clip) {
+			if (isPaused && AudioSource.clip) {
+				isPaused = false;
 				AudioSource.Play();
 				AudioSource.time = pauseTime;
 			}

@@ -72,21 +72,21 @@ namespace MelteRel
       [Button("1m Front")]
       private void Move1mFront()
       {
-         // The y component is zeroed but the direction is not normalized. With the camera pitched
-         // 60° down the horizontal length is 0.5, so "1m" lands 0.5 m away.
-         PostionNearCamera(new Vector3(Camera.main.transform.forward.x, 0, Camera.main.transform.forward.z), 1);
+         // The y component is zeroed and the direction normalized, so "1m" lands 1 m away at any
+         // pitch.
+         PostionNearCamera(new Vector3(Camera.main.transform.forward.x, 0, Camera.main.transform.forward.z).normalized, 1);
       }
       
       [Button("10m Front")]
       private void Move10mFront()
       {
-         PostionNearCamera(new Vector3(Camera.main.transform.forward.x, 0, Camera.main.transform.forward.z), 10);
+         PostionNearCamera(new Vector3(Camera.main.transform.forward.x, 0, Camera.main.transform.forward.z).normalized, 10);
       }
       
       [Button("20m Front")]
       private void Move20mFront()
       {
-         PostionNearCamera(new Vector3(Camera.main.transform.forward.x, 0, Camera.main.transform.forward.z), 20);
+         PostionNearCamera(new Vector3(Camera.main.transform.forward.x, 0, Camera.main.transform.forward.z).normalized, 20);
       }
       
       [HorizontalGroup("1m sides"), Button("1m Left")]

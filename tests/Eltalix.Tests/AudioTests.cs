@@ -22,6 +22,8 @@ namespace Eltalix.Tests
         {
             Museum.ToSite();
             var trigger = Museum.Get<NarrationTrigger>("Interviews");
+            // A site with no interview heard yet still opens its panel.
+            GalleryManager.instance.CollectionData.siteInterviews.Remove("MesaVerde");
             Museum.Do("look Interviews", "tap", "wait 0.5");
             Assert.Equal("Interview 1", AudioManager.instance.GetNarrationClip().name);
             Assert.True(Museum.Get("Interview 1").transform.Find("Playing").gameObject.activeSelf);
@@ -33,6 +35,13 @@ namespace Eltalix.Tests
             Assert.Equal("Interview 2", AudioManager.instance.GetNarrationClip().name);
             Assert.True(trigger.siteIsComplete);
             Assert.Equal(World.Styles.GlowBeamCompletedColor, Museum.Get<Renderer>("Interviews Glow").materials[1].GetColor("_FColor"));
+
+            // A clip stopped before its end doesn't move on to the next.
+            trigger.PlayNarration(0);
+            Museum.Do("wait 1");
+            AudioManager.instance.NarrationAudioPlayer.AudioSource.Stop();
+            Museum.Do("wait 3");
+            Assert.False(AudioManager.instance.NarrationPlaying);
         }
 
         // JOBS row 12: the opening hotspot plays after the level-enter narration, shows its panorama and narration; neighbours stay; recorded once.
@@ -137,6 +146,8 @@ namespace Eltalix.Tests
             Assert.False(follower.AudioSource.isPlaying);
 
             var voice = AudioDirector.Play2D(Host.Clip("Voice", 30));
+            var guide = new GameObject("Guide");
+            var guideSound = AudioDirector.PlayFollowing(Host.Clip("Guide", 30), guide.transform, Vector3.zero);
             Host.Wait(1);
             platform.Lose();
             Assert.False(voice.AudioSource.isPlaying);
@@ -144,6 +155,11 @@ namespace Eltalix.Tests
             platform.Gain();
             Assert.True(voice.AudioSource.isPlaying);
             Assert.Equal(1f, voice.AudioSource.time, 1);
+            Assert.False(follower.AudioSource.isPlaying);
+            // A paused follower still follows once resumed.
+            guide.transform.position = new Vector3(0, 0, 7);
+            Host.Step(2);
+            Assert.Equal(new Vector3(0, 0, 7), guideSound.transform.position);
 
             var music = AudioDirector.Play2D(Host.Clip("Music", 30));
             NexusManager.instance.LoadNexus();

@@ -121,11 +121,15 @@ namespace Eltalix.Tests
         public void SiteCompletionPlaysTheExitNarrationOnce()
         {
             Museum.ToSite();
-            Museum.Do("wait 3");
+            Museum.Do("wait 3", "ui Menu Button");
             Museum.Collected("MesaVerde").AddRange(new[] { 1, 2 });
             GalleryManager.instance.CollectionData.siteInterviews["MesaVerde"] = new System.Collections.Generic.List<int> { 1, 2 };
             MenuManager.instance.GetCollectibleProgress();
             Assert.True(GalleryManager.instance.GetSiteCompleted("MesaVerde"));
+            // The options and credits boards, opened while the completion waits for the menu to close, keep it waiting.
+            MenuManager.instance.__ShowOptionsBoard();
+            MenuManager.instance.__ShowCreditsBoard();
+            MenuManager.instance.__CloseMenu();
             Museum.Do("wait 1.5");
             Assert.Equal("Mesa Verde Farewell", AudioManager.instance.GetNarrationClip().name);
             Assert.Equal("<b>Narrator</b><size=12>\n<b>You Have Completed Mesa Verde</b>", SubtitleManager.instance.GetAudioSubtitle());
@@ -199,6 +203,12 @@ namespace Eltalix.Tests
             Assert.Equal("No Audio Selected", SubtitleManager.instance.GetAudioSubtitle());
             Museum.Get<NarrationTrigger>("Interviews").PlayNarration(0);
             Assert.Equal("Heard", SubtitleManager.instance.GetAudioSubtitle());
+            // A subtitle shown while the last one fades out stays.
+            SubtitleManager.instance.ShowSubtitle("Again", true);
+            Museum.Do("wait 3.45");
+            SubtitleManager.instance.ShowSubtitle("Kept", false);
+            Museum.Do("wait 1");
+            Assert.True(text.gameObject.activeSelf && text.text == "Kept");
         }
 
         // JOBS row 19: the Nexus begins the text tutorial with the menu override; Next steps it, entering the headset ends it.

@@ -152,6 +152,11 @@ namespace Eltalix.Tests
             Assert.True(movement.m_Crouching);
             Museum.Do("wait 0.1");
             Assert.StartsWith("<b>Low Ceiling</b>", Museum.Get<TMPro.TMP_Text>("Subtitle Text").text);
+
+            // Resetting the orientation stands the player up, so the next move is at full height.
+            movement.ResetOrientation(false);
+            movement.MoveTo(Vector3.zero);
+            Assert.Equal(0f, Museum.Rig.position.y, 2);
         }
 
         // JOBS row 22: a tap is Down, Pressed, Up; Escape toggles magic window and headset mode.
@@ -168,6 +173,7 @@ namespace Eltalix.Tests
             Host.Touch(null);
             Host.Step();
             Assert.Equal(ButtonStatus.Up, InputManager.ActionButton.Status);
+            Assert.Equal(ButtonStatus.Up, InputManager.SkipIntroButton.Status);
 
             Museum.Do("key Escape");
             Assert.False(VRToggler.InMagicWindow);

@@ -26,6 +26,12 @@ namespace Eltalix.Tests
             Assert.Equal(10, director.GetComponentsInChildren<AudioPlayer>().Length);
             Assert.Equal("SFX", AudioDirector.DefaultGroup.name);
             Assert.True(((ShaderVariantCollection)Resources.Load("ShaderCollection-Mobile")).isWarmedUp);
+            // A second manager leaves the live one in place and goes itself.
+            var second = new GameObject("Second Nexus").AddComponent<NexusManager>();
+            Host.Step();
+            Assert.False(second);
+            Assert.True(Game.NexusInstance);
+            Assert.Same(Game.NexusInstance, NexusManager.instance);
             Host.Shutdown();
             Assert.Equal("Standard", terrain.shader.name);
         }
@@ -72,7 +78,9 @@ namespace Eltalix.Tests
         {
             Museum.ToNexus();
             int changed = -1;
+            var loaded = new System.Collections.Generic.List<int>();
             NexusManager.OnActiveSceneChanged += i => changed = i;
+            NexusManager.OnSceneLoaded += loaded.Add;
             var overlay = Museum.Get("Loading Screen");
             NexusManager.instance.LoadLevel(SceneIndices.Scene.MEV);
             Museum.Do("wait 0.5");
@@ -80,6 +88,7 @@ namespace Eltalix.Tests
             Assert.True(overlay.activeSelf);
             Museum.Do("wait 6");
             Assert.Equal(SceneIndices.MEV, changed);
+            Assert.Equal(new[] { SceneIndices.MEV }, loaded);
             Assert.Equal(SceneIndices.NEX, PlayerManager.PreviousSceneIndex);
             Assert.Equal(SceneIndices.MEV, PlayerManager.CurrentSceneIndex);
             Assert.Equal("MesaVerde", SceneManager.GetActiveScene().name);
@@ -144,6 +153,11 @@ namespace Eltalix.Tests
             Assert.Equal("Areni Sky", RenderSettings.skybox.name);
             Assert.False(Museum.Get("Noravank Sign").activeSelf);
             Assert.Equal(20f, Museum.Rig.position.z, 1);
+
+            // Loading the chunk that is loaded keeps one copy of it.
+            Museum.Get<ChunkLoader>("Chunk Loader").LoadChunk(1);
+            Museum.Do("wait 3");
+            Assert.Equal(1, Enumerable.Range(0, SceneManager.sceneCount).Count(i => SceneManager.GetSceneAt(i).buildIndex == 6));
         }
 
         // JOBS row 5 rule: LoadLevel on a scene it doesn't know does nothing.

@@ -20,6 +20,24 @@ namespace Eltalix.Tests
             Assert.True(Vector3.Distance(eye.position, Museum.Get("Follower").transform.position) < 0.01f);
             Assert.True(Vector3.Distance(eye.position, Museum.Get("Listener").transform.position) < 0.01f);
             Assert.NotEqual(0f, Museum.Get("Spinner").transform.eulerAngles.y);
+            // The depth transition steps its material down to half and back; AndMove(true) eases it toward the menu point.
+            var spinner = Museum.Get<SimpleAnimations>("Spinner");
+            var depth = spinner.wsFromDepth = new Material((Shader)null);
+            depth.SetFloat("_CD", 1);
+            depth.SetFloat("_FD", 1);
+            spinner.TransitionOut();
+            Museum.Do("wait 1");
+            Assert.InRange(depth.GetFloat("_CD"), 0.5f, 0.6f);
+            Assert.InRange(depth.GetFloat("_FD"), 0.5f, 0.6f);
+            spinner.TransitionIn();
+            Museum.Do("wait 1");
+            Assert.Equal(1f, depth.GetFloat("_CD"));
+            Assert.Equal(1f, depth.GetFloat("_FD"));
+            spinner.simpleAnimation = Animations.FaceLerp;
+            spinner.AndMove(true);
+            float away = Vector3.Distance(spinner.transform.position, MenuManager.instance.MenuPoint.position);
+            Museum.Do("wait 0.5");
+            Assert.True(Vector3.Distance(spinner.transform.position, MenuManager.instance.MenuPoint.position) < away);
             Assert.Equal("", Museum.Get<TMPro.TMP_Text>("Forward Text").text);
             Assert.NotEqual(Vector3.one, Museum.Get("Scaled Label").transform.localScale);
 
@@ -57,6 +75,10 @@ namespace Eltalix.Tests
             Host.Step(2);
             Assert.True(PlayerManager.instance.movementController.m_Crouching);
             Assert.True(Museum.Get("Crouch Torso").activeSelf);
+            // While the avatar shows, another subtitle stays.
+            SubtitleManager.instance.ShowSubtitle("Mind the ladder", false);
+            Host.Step(30);
+            Assert.True(Museum.Get("Subtitle Text").activeSelf);
             Host.Touch(null);
             Host.Step(2);
 
