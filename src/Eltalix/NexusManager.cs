@@ -231,6 +231,15 @@ namespace Eltalix
             StartCoroutine(LoadLevelRoutine(SceneIndices.RUS));
         }
 
+        /// <summary>
+        /// A single load unloads every other scene, so a scene is unloaded here only if it is still
+        /// loaded; otherwise there is nothing to wait for.
+        /// </summary>
+        static AsyncOperation UnloadIfLoaded(int sceneIndex)
+        {
+            return SceneManager.GetSceneByBuildIndex(sceneIndex).isLoaded ? SceneManager.UnloadSceneAsync(sceneIndex) : null;
+        }
+
         IEnumerator LoadNexusRoutine(int sceneToUnload)
         {            
             IsLoading = true;
@@ -255,17 +264,14 @@ namespace Eltalix
             SceneManager.SetActiveScene(SceneManager.GetSceneByBuildIndex(nexIndex));
 
             // Build index 3 is not unloaded directly. The chunk scene reported by ChunkLoader is
-            // unloaded instead. The single load has unloaded both already, so only a scene still
-            // loaded is unloaded.
+            // unloaded instead.
             if (sceneToUnload != 3)
             {
-                if (SceneManager.GetSceneByBuildIndex(sceneToUnload).isLoaded)
-                    SceneManager.UnloadSceneAsync(sceneToUnload);
+                UnloadIfLoaded(sceneToUnload);
             }
             else
             {
-                if (SceneManager.GetSceneByBuildIndex(ChunkLoader.GetActiveChunkSceneIndex()).isLoaded)
-                    SceneManager.UnloadSceneAsync(ChunkLoader.GetActiveChunkSceneIndex());
+                UnloadIfLoaded(ChunkLoader.GetActiveChunkSceneIndex());
             }
             Resources.UnloadUnusedAssets();
         }
@@ -292,11 +298,9 @@ namespace Eltalix
             }
             SceneManager.SetActiveScene(SceneManager.GetSceneByBuildIndex(sIndex));
 
-            // As for the Nexus, only a scene that the single load left loaded is unloaded.
             if (sceneToUnload != 3)
             {
-                if (SceneManager.GetSceneByBuildIndex(sceneToUnload).isLoaded)
-                    async = SceneManager.UnloadSceneAsync(sceneToUnload);
+                async = UnloadIfLoaded(sceneToUnload);
                 while (async != null && !async.isDone)
                 {
                     yield return null;
@@ -304,8 +308,7 @@ namespace Eltalix
             }
             else
             {
-                if (SceneManager.GetSceneByBuildIndex(ChunkLoader.GetActiveChunkSceneIndex()).isLoaded)
-                    async = SceneManager.UnloadSceneAsync(ChunkLoader.GetActiveChunkSceneIndex());
+                async = UnloadIfLoaded(ChunkLoader.GetActiveChunkSceneIndex());
                 while (async != null && !async.isDone)
                 {
                     yield return null;
@@ -334,10 +337,8 @@ namespace Eltalix
                 yield return null;
             }
 
-            // The single load has unloaded the Nexus already; the overlay is the load screen. The
-            // Nexus is unloaded here only if it is still loaded.
-            if (SceneManager.GetSceneByBuildIndex(SceneIndices.NEX).isLoaded)
-                async = SceneManager.UnloadSceneAsync(SceneIndices.NEX);
+            // The single load has unloaded the Nexus already; the overlay is the load screen.
+            async = UnloadIfLoaded(SceneIndices.NEX);
             while (async != null && !async.isDone)
             {
                 yield return null;                
