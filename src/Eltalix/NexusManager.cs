@@ -68,8 +68,7 @@ namespace Eltalix
         /// </summary>
         void ActiveSceneChanged(Scene previous, Scene active)
         {
-            int curSceneIndex = active.buildIndex;
-            PlayerManager.SetCurrentSceneIndex(curSceneIndex);
+            PlayerManager.SetCurrentSceneIndex(active.buildIndex);
 
             OnActiveSceneChanged(active.buildIndex);
 
@@ -140,10 +139,9 @@ namespace Eltalix
             OverlayController.SetActive(true);
 
             // Rotation the Overlay content to face the forward direction of the player
-            Vector3 playerEuler = PlayerManager.instance.transform.localEulerAngles;
             // Uses only the camera's yaw, so the overlay faces where the player looks but stays
             // level.
-            playerEuler = new Vector3(0, PlayerManager.instance.RoomScaleCamera.eulerAngles.y, 0);
+            Vector3 playerEuler = new Vector3(0, PlayerManager.instance.RoomScaleCamera.eulerAngles.y, 0);
             OverlayController.SetRotation(playerEuler);
 
             OnEndFadeToOverlay();
@@ -245,8 +243,7 @@ namespace Eltalix
             IsLoading = true;
             yield return null; //Wait to allow ScreenFader title card to spawn if it's active
 
-            int nexIndex = SceneIndices.NEX;
-            ActivateOverlay(nexIndex);
+            ActivateOverlay(SceneIndices.NEX);
 
             CameraFader.FadeTo(Color.black, 0.3f);
             // Allow camera fader to go mostly all the way
@@ -255,17 +252,17 @@ namespace Eltalix
             // Now, let's transition to the next scene
             yield return new WaitForSecondsRealtime(1f);
 
-            AsyncOperation async = SceneManager.LoadSceneAsync(nexIndex);
+            AsyncOperation async = SceneManager.LoadSceneAsync(SceneIndices.NEX);
             while (async != null && !async.isDone)
             {
                 yield return null;
             }
             // The scene must finish loading before it can be made active.
-            SceneManager.SetActiveScene(SceneManager.GetSceneByBuildIndex(nexIndex));
+            SceneManager.SetActiveScene(SceneManager.GetSceneByBuildIndex(SceneIndices.NEX));
 
-            // Build index 3 is not unloaded directly. The chunk scene reported by ChunkLoader is
+            // The Nexus is not unloaded directly. The chunk scene reported by ChunkLoader is
             // unloaded instead.
-            if (sceneToUnload != 3)
+            if (sceneToUnload != SceneIndices.NEX)
             {
                 UnloadIfLoaded(sceneToUnload);
             }
@@ -281,8 +278,7 @@ namespace Eltalix
             IsLoading = true;
             yield return null; //Wait to allow ScreenFader title card to spawn if it's active
 
-            int sIndex = SceneIndices.INTRO;
-            ActivateOverlay(sIndex);
+            ActivateOverlay(SceneIndices.INTRO);
 
             CameraFader.FadeTo(Color.black, 0.3f);
             // Allow camera fader to go mostly all the way
@@ -291,14 +287,14 @@ namespace Eltalix
             // Now, let's transition to the next scene
             yield return new WaitForSecondsRealtime(1f);
 
-            AsyncOperation async = SceneManager.LoadSceneAsync(sIndex);
+            AsyncOperation async = SceneManager.LoadSceneAsync(SceneIndices.INTRO);
             while (async != null && !async.isDone)
             {
                 yield return null;
             }
-            SceneManager.SetActiveScene(SceneManager.GetSceneByBuildIndex(sIndex));
+            SceneManager.SetActiveScene(SceneManager.GetSceneByBuildIndex(SceneIndices.INTRO));
 
-            if (sceneToUnload != 3)
+            if (sceneToUnload != SceneIndices.NEX)
             {
                 async = UnloadIfLoaded(sceneToUnload);
                 while (async != null && !async.isDone)
