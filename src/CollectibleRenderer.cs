@@ -27,9 +27,8 @@ public class CollectibleRenderer : MonoBehaviour
     {
         GetRenderer();
 
-        var materials = _materialsDefault;
-        // The mobile set is always tried first; the default assignment above is overwritten.
-        materials = _materialsMobile;
+        // The mobile set is always tried first.
+        var materials = _materialsMobile;
 
         var mat = materials.GetMaterial(collected);
         

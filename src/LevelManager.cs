@@ -163,7 +163,7 @@ public class LevelManager : MonoBehaviour
         RaycastHit hit;
         // Drops the spawn point straight down up to 20 metres onto a walkable layer; if nothing is
         // hit, the player is placed at the raw position.
-        if (Physics.Raycast(pos, Vector3.down, out hit, 20, (int)PlayerManager.instance.raycastController.MovementRaycastLayers))
+        if (Physics.Raycast(pos, Vector3.down, out hit, 20, PlayerManager.instance.raycastController.MovementRaycastLayers))
         {
             PlayerManager.instance.movementController.MoveTo(hit.point, false);
         }

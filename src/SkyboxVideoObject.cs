@@ -24,8 +24,8 @@ public class SkyboxVideoObject : MonoBehaviour
 
 		// Volume is read from the player's first audio track target; 0.5 is used when there is no
 		// player or no target.
-		_defaultVolume = _videoPlayer && _videoPlayer.GetTargetAudioSource((ushort)0)
-			? _videoPlayer.GetTargetAudioSource((ushort)0).volume
+		_defaultVolume = _videoPlayer && _videoPlayer.GetTargetAudioSource(0)
+			? _videoPlayer.GetTargetAudioSource(0).volume
 			: 0.5f;
 	}
 

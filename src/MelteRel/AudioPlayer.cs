@@ -39,7 +39,7 @@ namespace MelteRel
 		}
 
 		public void Set3D(bool is3D) {
-			AudioSource.spatialBlend = (float)(is3D ? 1 : 0);
+			AudioSource.spatialBlend = is3D ? 1 : 0;
 			AudioSource.spatialize = is3D;
 		}
 
