@@ -259,7 +259,7 @@ public class NarrationTrigger : SnapMovementInteractable, ICollectible
     /// </summary>
     private IEnumerator ActiveAnimation()
     {
-        int tempInt = -1;
+        int playingIndex = -1;
         ResetFontStyle();
 
         //--turn on play narration buttons that aren't properly cached if narration isn't getting played by the container that plays the audio
@@ -267,17 +267,17 @@ public class NarrationTrigger : SnapMovementInteractable, ICollectible
         {
             if (audioClips[i] != null && AudioManager.instance.GetNarrationClip() == audioClips[i].clip && AudioManager.instance.isPaused == false)
             {
-                tempInt = i;
+                playingIndex = i;
             }
         }
 
-        float _cachedNarrationLength = 0.0f;
-        float _timeStarted = Time.time;
+        float narrationLength = 0.0f;
+        float timeStarted = Time.time;
 
-        if (tempInt != -1)
+        if (playingIndex != -1)
         {
-            _cachedNarrationLength = AudioManager.instance.GetNarrationLength();
-            audioClips[tempInt].ShowActiveUI();
+            narrationLength = AudioManager.instance.GetNarrationLength();
+            audioClips[playingIndex].ShowActiveUI();
         }
 
         // Each loop grows and shrinks the child over 81 frames per half, from 0 to 1 in 0.0125
@@ -298,7 +298,7 @@ public class NarrationTrigger : SnapMovementInteractable, ICollectible
             }
         }
         //--code to play next narration if it's not manually paused
-        if (tempInt < audioClips.Count - 1 && tempInt != -1 && ((Time.time - _timeStarted) / _cachedNarrationLength) >= 1.0 && AudioManager.instance.isPaused == false)
+        if (playingIndex < audioClips.Count - 1 && playingIndex != -1 && ((Time.time - timeStarted) / narrationLength) >= 1.0 && AudioManager.instance.isPaused == false)
         {
             // Stopping all coroutines here also ends this one, so nothing after PlayNarration in
             // this routine runs.
@@ -307,7 +307,7 @@ public class NarrationTrigger : SnapMovementInteractable, ICollectible
             //--otherwise, it's trying to start a narration when the NarrationName scrolling text might be playing
             if (NexusManager.IsTransitioningWithOverlay == false)
             {
-                PlayNarration(tempInt + 1);
+                PlayNarration(playingIndex + 1);
             }
         }
         //--turn off active animation if it's not already off

@@ -18,13 +18,13 @@ public class PanoramaHotspot : MonoBehaviour
     public void ActivateHotspot(bool skipFade = false)
     {
         // Way for us to call narration after a fade
-	    Action fadeCoroutine = () => 
+	    Action afterFade = () => 
 		    {
                 AudioManager.instance.PlayNarration(_hotspotAsset.Narration, null, false, true, true);
                 SubtitleManager.instance.ShowSubtitle(_hotspotAsset.InfoText, true, false);
 
             } ;
-	    PlayerManager.instance.SkyboxViewer.ViewCollectible(_hotspotAsset, fadeCoroutine);
+	    PlayerManager.instance.SkyboxViewer.ViewCollectible(_hotspotAsset, afterFade);
 
 	    // Hides every hotspot first, so only this hotspot's neighbours are shown again.
 	    PanoramaHotspotManager.DeactivateHotspots();

@@ -26,7 +26,7 @@ public class SiteManager : MonoBehaviour
     void Start()
     {
         // Applies the current mode at start so sites and panoramas match the menu state.
-        UpdateSightseeingMode(MenuManager.SightseetingModeActive);
+        UpdateSightseeingMode(MenuManager.SightseeingModeActive);
         BeamController.GetNextCollectibles(PlayerManager.instance.transform.position);
     }
 
@@ -51,9 +51,9 @@ public class SiteManager : MonoBehaviour
 
             //Looping through the array of glow columns in order to set their color to the active glow beam color;
 
-            for (int varColumn = 0; varColumn < sites[i].glowColumns.Length; varColumn++)
+            for (int column = 0; column < sites[i].glowColumns.Length; column++)
             {
-                sites[i].glowColumns[varColumn].materials[1].SetColor("_FColor", FontStyles.Instance.GlowBeamActiveColor);
+                sites[i].glowColumns[column].materials[1].SetColor("_FColor", FontStyles.Instance.GlowBeamActiveColor);
             }
 
         }

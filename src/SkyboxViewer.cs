@@ -112,10 +112,10 @@ public class SkyboxViewer : MonoBehaviour
 
 	private System.Collections.IEnumerator LoadPanoRoutine(PanoramaHotspotAsset data, Action onLoaded = null)
 	{        
-		var newLeftTexure = Resources.Load<Texture>(data.LeftPanoTexturePath);
+		var newLeftTexture = Resources.Load<Texture>(data.LeftPanoTexturePath);
 		// Fading is skipped when the left texture is already showing, so re-selecting the same
 		// hotspot does not blink.
-		var skipFade = m_LeftEyeSkybox.material.GetTexture("_Tex") == newLeftTexure;
+		var skipFade = m_LeftEyeSkybox.material.GetTexture("_Tex") == newLeftTexture;
 
 		if(!skipFade)
 		{
@@ -123,7 +123,7 @@ public class SkyboxViewer : MonoBehaviour
 			yield return new WaitForSeconds(transitionFadeDuration);
 		}
 
-		_leftTextureBuffer = newLeftTexure;
+		_leftTextureBuffer = newLeftTexture;
 		m_LeftEyeSkybox.material.SetTexture("_Tex", _leftTextureBuffer);
 
 		_rightTextureBuffer = Resources.Load<Texture>(data.RightPanoTexturePath);

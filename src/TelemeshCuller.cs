@@ -89,8 +89,8 @@ public class TelemeshCuller : MonoBehaviour
 
     private void UpdateScale()
     {
-        float _progress = _fillToScaleCurve.Evaluate(time: this._fill);
-        float scale = Mathf.Lerp(a: this._initialScale, b: this._finalScale, t: _progress);
+        float progress = _fillToScaleCurve.Evaluate(time: this._fill);
+        float scale = Mathf.Lerp(a: this._initialScale, b: this._finalScale, t: progress);
         this.transform.localScale = new Vector3(scale, scale, scale);
     }
 }

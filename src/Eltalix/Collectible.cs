@@ -241,11 +241,11 @@ namespace Eltalix
         {
             // Relies on the child order of text and image components, inactive ones included;
             // index 0 and images 0 to 3 are left untouched.
-            TextMeshProUGUI[] TMP = GetComponentsInChildren<TextMeshProUGUI>(true);
-            TMP[1].text = "<b>" + Data.Title + "</b>";
-            TMP[2].text = "<b>" + Data.Speaker.Name + "</b>" + "\n" + "<size=14>" + Data.Speaker.Title + "</size>";
+            TextMeshProUGUI[] texts = GetComponentsInChildren<TextMeshProUGUI>(true);
+            texts[1].text = "<b>" + Data.Title + "</b>";
+            texts[2].text = "<b>" + Data.Speaker.Name + "</b>" + "\n" + "<size=14>" + Data.Speaker.Title + "</size>";
             // Shows minutes:seconds, for example 125.4 seconds reads "2:05".
-            TMP[3].text = ((int)Data.Narration.length / 60).ToString("0") + ":" + (Data.Narration.length % 60).ToString("00");
+            texts[3].text = ((int)Data.Narration.length / 60).ToString("0") + ":" + (Data.Narration.length % 60).ToString("00");
 
             Image[] images = GetComponentsInChildren<Image>(true);
             images[4].sprite = Data.Speaker.Photo;

@@ -423,11 +423,11 @@ namespace Eltalix {
         public void __ToggleSightseeingMode () {
             // This is a static flag, so its value carries across scenes and menu instances.
             // SiteManager is only told outside the Nexus.
-            SightseetingModeActive = !SightseetingModeActive;
-            standingButton.GetComponentInChildren<TextMeshProUGUI>().text = SightseetingModeActive ? "<b>Disable Sightseeing</b>" : "<b>Enable Sightseeing</b>";
+            SightseeingModeActive = !SightseeingModeActive;
+            standingButton.GetComponentInChildren<TextMeshProUGUI>().text = SightseeingModeActive ? "<b>Disable Sightseeing</b>" : "<b>Enable Sightseeing</b>";
 
             if (!SceneIndices.IsNexus(PlayerManager.CurrentSceneIndex))
-                SiteManager.instance.UpdateSightseeingMode(SightseetingModeActive);
+                SiteManager.instance.UpdateSightseeingMode(SightseeingModeActive);
         }
 
         public void ResetAudioUI () {
@@ -616,7 +616,7 @@ namespace Eltalix {
             this.optionsContent.SetActive(false);
         }
 
-        public static bool SightseetingModeActive = false;
+        public static bool SightseeingModeActive = false;
 
         public void GetCollectibleProgress () {
             // The Nexus and init scenes show fixed per-site totals for the two sites. Other scenes

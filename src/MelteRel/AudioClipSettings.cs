@@ -11,16 +11,16 @@ namespace MelteRel
       /// Odin reads a BoxGroup title starting with "$" from the member of that name, so every field
       /// below shares one titled box.
       /// </summary>
-      private const string __N = "$__clipName";
+      private const string BoxTitle = "$__clipName";
 
-      [BoxGroup(__N)]
+      [BoxGroup(BoxTitle)]
       public AudioClip AudioClip;
 
-      [BoxGroup(__N)]
+      [BoxGroup(BoxTitle)]
       [SerializeField] private bool overrideMasterSettings;
-      [BoxGroup(__N)]
+      [BoxGroup(BoxTitle)]
       [SerializeField, Range(0f, 1f), ShowIf(nameof(overrideMasterSettings))] private float clipVolume= 1f;
-      [BoxGroup(__N)]
+      [BoxGroup(BoxTitle)]
       [SerializeField, MinMaxSlider(-1f, 3f, true), ShowIf(nameof(overrideMasterSettings))] private Vector2 clipPitchRange= Vector2.one; 
 
       public float GetVolume(float masterVolume)

@@ -66,7 +66,7 @@ namespace MelteRel
       [Button("0m")]
       private void MoveToHead()
       {
-         PostionNearCamera(Vector3.forward, 0);
+         PositionNearCamera(Vector3.forward, 0);
       }
       
       [Button("1m Front")]
@@ -74,31 +74,31 @@ namespace MelteRel
       {
          // The y component is zeroed and the direction normalized, so "1m" lands 1 m away at any
          // pitch.
-         PostionNearCamera(new Vector3(Camera.main.transform.forward.x, 0, Camera.main.transform.forward.z).normalized, 1);
+         PositionNearCamera(new Vector3(Camera.main.transform.forward.x, 0, Camera.main.transform.forward.z).normalized, 1);
       }
       
       [Button("10m Front")]
       private void Move10mFront()
       {
-         PostionNearCamera(new Vector3(Camera.main.transform.forward.x, 0, Camera.main.transform.forward.z).normalized, 10);
+         PositionNearCamera(new Vector3(Camera.main.transform.forward.x, 0, Camera.main.transform.forward.z).normalized, 10);
       }
       
       [Button("20m Front")]
       private void Move20mFront()
       {
-         PostionNearCamera(new Vector3(Camera.main.transform.forward.x, 0, Camera.main.transform.forward.z).normalized, 20);
+         PositionNearCamera(new Vector3(Camera.main.transform.forward.x, 0, Camera.main.transform.forward.z).normalized, 20);
       }
       
       [HorizontalGroup("1m sides"), Button("1m Left")]
       private void Move1mLeft()
       {
-         PostionNearCamera(-new Vector3(Camera.main.transform.right.x, 0, Camera.main.transform.right.z), 1);
+         PositionNearCamera(-new Vector3(Camera.main.transform.right.x, 0, Camera.main.transform.right.z), 1);
       }
       
       [HorizontalGroup("1m sides"), Button("1m Right")]
       private void Move1mRight()
       {
-         PostionNearCamera(new Vector3(Camera.main.transform.right.x, 0, Camera.main.transform.right.z), 1);
+         PositionNearCamera(new Vector3(Camera.main.transform.right.x, 0, Camera.main.transform.right.z), 1);
       }
       
       [HorizontalGroup("hands"), Button("Left Hand")]
@@ -107,17 +107,17 @@ namespace MelteRel
          var camTransform = Camera.main.transform;
          // For orthonormal camera axes this direction has length √3, so 0.3 places the point about
          // 0.52 m from the camera.
-         PostionNearCamera(camTransform.forward - camTransform.up - camTransform.right, .3f);
+         PositionNearCamera(camTransform.forward - camTransform.up - camTransform.right, .3f);
       }
       
       [HorizontalGroup("hands"), Button("Right Hand")]
       private void RightHand()
       {
          var camTransform = Camera.main.transform;
-         PostionNearCamera(camTransform.forward - camTransform.up + camTransform.right, .3f);
+         PositionNearCamera(camTransform.forward - camTransform.up + camTransform.right, .3f);
       }
 
-      private void PostionNearCamera(Vector3 dir, float dist)
+      private void PositionNearCamera(Vector3 dir, float dist)
       {
          transform.position = Camera.main.transform.position + dir * dist;
       }
