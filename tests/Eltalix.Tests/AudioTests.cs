@@ -16,7 +16,7 @@ namespace Eltalix.Tests
 
         static AudioPlayer[] Pool => GameObject.Find("Audio Director").GetComponentsInChildren<AudioPlayer>();
 
-        // JOBS row 11: opening the audio UI plays clip 0; it is recorded and marked; at its end the next clip plays; all heard completes the site.
+        // Opening the audio UI plays clip 0; it is recorded and marked; at its end the next clip plays; all heard completes the site.
         [Fact]
         public void NarrationTriggerPlaysItsClipsInTurnAndCompletesTheSite()
         {
@@ -44,7 +44,7 @@ namespace Eltalix.Tests
             Assert.False(AudioManager.instance.NarrationPlaying);
         }
 
-        // JOBS row 12: the opening hotspot plays after the level-enter narration, shows its panorama and narration; neighbours stay; recorded once.
+        // The opening hotspot plays after the level-enter narration, shows its panorama and narration; neighbours stay; recorded once.
         [Fact]
         public void TheOpeningHotspotFollowsTheLevelEnterNarration()
         {
@@ -61,7 +61,7 @@ namespace Eltalix.Tests
             Assert.Single(GalleryManager.instance.CollectionData.siteHotspots["Noravank"]);
         }
 
-        // JOBS row 20: narration plays 3D at its source on the reserved player, pauses and resumes where it stopped.
+        // Narration plays 3D at its source on the reserved player, pauses and resumes where it stopped.
         [Fact]
         public void NarrationPausesAndResumesWhereItStopped()
         {
@@ -84,7 +84,7 @@ namespace Eltalix.Tests
             Assert.False(manager.isPaused);
         }
 
-        // JOBS row 20: a faded-in level plays its level-enter narration and raises its end event; snapshots and cues.
+        // A faded-in level plays its level-enter narration and raises its end event; snapshots and cues.
         [Fact]
         public void LevelEnterNarrationSnapshotsAndCues()
         {
@@ -104,7 +104,7 @@ namespace Eltalix.Tests
             Assert.Contains(Pool, p => p.AudioSource.isPlaying && p.AudioSource.clip.name == "Playback Play" && p.transform.position == new Vector3(1, 2, 3));
         }
 
-        // JOBS row 21: the pool is round-robin, skips reserved and busy players, and gives null with an error when none is left.
+        // The pool is round-robin, skips reserved and busy players, and gives null with an error when none is left.
         [Fact]
         public void AudioPoolRoundRobinAndExhaustion()
         {
@@ -124,7 +124,7 @@ namespace Eltalix.Tests
             Assert.Null(AudioDirector.ReserveAudioPlayer());
         }
 
-        // JOBS row 21: following players track their target and stop when it is destroyed; focus pauses and resumes; a scene change stops them; audition.
+        // Following players track their target and stop when it is destroyed; focus pauses and resumes; a scene change stops them; audition.
         [Fact]
         public void FollowingFocusSceneChangeAndAudition()
         {

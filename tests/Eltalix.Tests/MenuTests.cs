@@ -11,7 +11,7 @@ namespace Eltalix.Tests
     {
         static string Text(string name) => Museum.Get<TMP_Text>(name).text;
 
-        // JOBS row 10: collecting shows the panorama behind a fade, plays the narration, records the item; back restores the world.
+        // Collecting shows the panorama behind a fade, plays the narration, records the item; back restores the world.
         [Fact]
         public void CollectingShowsThePanoramaAndBackLeavesIt()
         {
@@ -34,7 +34,7 @@ namespace Eltalix.Tests
             Assert.Equal(heading, Museum.Rig.rotation);
         }
 
-        // JOBS row 13: the learn-more menu opens where the player looks; the 360 video plays on the skybox with its layout and the video snapshot; at its end the old skybox returns.
+        // The learn-more menu opens where the player looks; the 360 video plays on the skybox with its layout and the video snapshot; at its end the old skybox returns.
         [Fact]
         public void TheLearnMoreVideoPlaysOnTheSkyboxAndReturns()
         {
@@ -69,7 +69,7 @@ namespace Eltalix.Tests
             Assert.Equal(0, Host.Exceptions);
         }
 
-        // JOBS row 14: the always-on menu opens the system menu with the site's progress; pause and play; sightseeing; credits; close.
+        // The always-on menu opens the system menu with the site's progress; pause and play; sightseeing; credits; close.
         [Fact]
         public void TheSystemMenuShowsProgressAndItsOptions()
         {
@@ -101,7 +101,7 @@ namespace Eltalix.Tests
             Assert.True(Museum.Get("Always On Menu").activeSelf);
         }
 
-        // JOBS row 14 rule: the Nexus shows the hotspot progress of its wings; the menu override bypasses opening.
+        // The Nexus shows the hotspot progress of its wings; the menu override bypasses opening.
         [Fact]
         public void NexusProgressAndTheMenuOverride()
         {
@@ -116,7 +116,7 @@ namespace Eltalix.Tests
             Assert.True(Museum.Logged("MenuOverride on, bypassing activation"));
         }
 
-        // JOBS row 15: with everything collected the site completes once, the exit narration follows and the progress UI flashes.
+        // With everything collected the site completes once, the exit narration follows and the progress UI flashes.
         [Fact]
         public void SiteCompletionPlaysTheExitNarrationOnce()
         {
@@ -143,7 +143,7 @@ namespace Eltalix.Tests
             Assert.False(MenuManager.IsActive);
         }
 
-        // JOBS row 16: the first press asks, the second clears, a later press asks again.
+        // The first press asks, the second clears, a later press asks again.
         [Fact]
         public void ResetCollectiblesAsksEachTime()
         {
@@ -163,7 +163,7 @@ namespace Eltalix.Tests
             Assert.Single(Museum.Collected("MesaVerde"));
         }
 
-        // JOBS row 17: progress saved on pause is read back on the next start; the Nexus shows the collected displays; garbage gives an empty gallery.
+        // Progress saved on pause is read back on the next start; the Nexus shows the collected displays; garbage gives an empty gallery.
         [Fact]
         public void TheGalleryIsSavedAndReadBack()
         {
@@ -183,7 +183,7 @@ namespace Eltalix.Tests
             Assert.Empty(GalleryManager.instance.CollectionData.siteCollectibles);
         }
 
-        // JOBS row 18: a subtitle fades in, holds 3 s and hides; audio subtitles are only stored; "No Audio Selected" without narration.
+        // A subtitle fades in, holds 3 s and hides; audio subtitles are only stored; "No Audio Selected" without narration.
         [Fact]
         public void SubtitlesFadeInHoldAndHide()
         {
@@ -211,7 +211,7 @@ namespace Eltalix.Tests
             Assert.True(text.gameObject.activeSelf && text.text == "Kept");
         }
 
-        // JOBS row 19: the Nexus begins the text tutorial with the menu override; Next steps it, entering the headset ends it.
+        // The Nexus begins the text tutorial with the menu override; Next steps it, entering the headset ends it.
         [Fact]
         public void TextTutorialStepsAndEnds()
         {

@@ -6,7 +6,7 @@ namespace Eltalix.Tests
 {
     public class PointingTests
     {
-        // JOBS row 6: pointing highlights, moving away ends the hover, releasing a touch activates.
+        // Pointing highlights, moving away ends the hover, releasing a touch activates.
         [Fact]
         public void TouchPointingHighlightsAndActivatesOnRelease()
         {
@@ -22,7 +22,7 @@ namespace Eltalix.Tests
             Assert.False(Museum.Get("Pottery Highlight").activeSelf);
         }
 
-        // JOBS row 6: a child InteractableCollider forwards to its interactable.
+        // A child InteractableCollider forwards to its interactable.
         [Fact]
         public void AChildColliderForwardsToItsInteractable()
         {
@@ -32,7 +32,7 @@ namespace Eltalix.Tests
             Assert.True(Museum.Get("Interviews Highlight").activeSelf);
         }
 
-        // JOBS row 6: no press is taken during a full-view panorama or a load, and only a press begun on the floor teleports.
+        // No press is taken during a full-view panorama or a load, and only a press begun on the floor teleports.
         [Fact]
         public void NoPressDuringAPanoramaOrALoadAndTeleportsOnlyFromTheFloor()
         {
@@ -61,7 +61,7 @@ namespace Eltalix.Tests
             Assert.NotEqual(spawn, Museum.Rig.position);
         }
 
-        // JOBS row 6: in headset mode the press is timed, and press and release must fall on the same target.
+        // In headset mode the press is timed, and press and release must fall on the same target.
         [Fact]
         public void HeadsetPressesAreTimedAndStayOnTheirTarget()
         {
@@ -79,7 +79,7 @@ namespace Eltalix.Tests
             Assert.False(Museum.Get("Interviews UI").activeSelf);
         }
 
-        // JOBS row 7: gaze tooltips.
+        // Gaze tooltips.
         [Fact]
         public void GazeShowsTheTooltipAndEndingItDismissesIt()
         {
@@ -101,7 +101,7 @@ namespace Eltalix.Tests
             Assert.True(marker.enabled);
         }
 
-        // JOBS row 8: activating a far interactable snaps the player to the nearest point within reach, facing it.
+        // Activating a far interactable snaps the player to the nearest point within reach, facing it.
         [Fact]
         public void AFarInteractableSnapsThePlayerThenInteracts()
         {
@@ -113,7 +113,7 @@ namespace Eltalix.Tests
             Assert.Equal(1.38f, Museum.Get("Pottery").transform.position.y, 2);
         }
 
-        // JOBS row 9: tapping the floor teleports behind a fade, keeping the head offset; ButtonLock blocks it; a pad teleports slowly.
+        // Tapping the floor teleports behind a fade, keeping the head offset; ButtonLock blocks it; a pad teleports slowly.
         [Fact]
         public void TappingTheFloorTeleportsThere()
         {
@@ -135,7 +135,7 @@ namespace Eltalix.Tests
             Assert.Equal(new Vector3(-12, 0, -6), Museum.Rig.position);
         }
 
-        // JOBS row 9: a swipe turns 45 degrees behind a fade; crouching under a low ceiling cannot be undone.
+        // A swipe turns 45 degrees behind a fade; crouching under a low ceiling cannot be undone.
         [Fact]
         public void SwipeTurnsAndALowCeilingRefusesToUncrouch()
         {
@@ -159,7 +159,7 @@ namespace Eltalix.Tests
             Assert.Equal(0f, Museum.Rig.position.y, 2);
         }
 
-        // JOBS row 22: a tap is Down, Pressed, Up; Escape toggles magic window and headset mode.
+        // A tap is Down, Pressed, Up; Escape toggles magic window and headset mode.
         [Fact]
         public void TapStatesAndTheHeadsetToggle()
         {
@@ -185,7 +185,7 @@ namespace Eltalix.Tests
             Assert.True(VRToggler.InMagicWindow && Museum.Get("VR Toggle").activeSelf);
         }
 
-        // JOBS row 22: holding past 0.33 s while controls are overridden is "back" and ends the override; a short tap isn't.
+        // Holding past 0.33 s while controls are overridden is "back" and ends the override; a short tap isn't.
         [Fact]
         public void HoldingEndsAControlOverride()
         {
@@ -199,7 +199,7 @@ namespace Eltalix.Tests
             Assert.True(ended);
         }
 
-        // JOBS row 23: the beam leads to the nearest item still to collect and moves on after collecting.
+        // The beam leads to the nearest item still to collect and moves on after collecting.
         [Fact]
         public void TheBeamLeadsToTheNearestItemStillToCollect()
         {

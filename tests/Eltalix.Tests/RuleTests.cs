@@ -9,7 +9,7 @@ namespace Eltalix.Tests
     {
         static FB_GvrInputAdapter Adapter => (FB_GvrInputAdapter)InputManager.Adapter;
 
-        // JOBS row 22 rules: a short swipe doesn't turn; the first pan frame cancels the tap; the pan wraps to (-180, 180]; pitch stops at 85 degrees.
+        // A short swipe doesn't turn; the first pan frame cancels the tap; the pan wraps to (-180, 180]; pitch stops at 85 degrees.
         [Fact]
         public void SwipeThresholdPanWrapAndPitchClamp()
         {
@@ -36,7 +36,7 @@ namespace Eltalix.Tests
             Assert.Equal(-5f, Adapter.PanAmount.y, 1);
         }
 
-        // JOBS row 8 rules: a snap point must be within reach of the target and not too far below it; a player already close doesn't move.
+        // A snap point must be within reach of the target and not too far below it; a player already close doesn't move.
         [Fact]
         public void SnapPointsNeedReachHeightAndDistance()
         {
@@ -56,7 +56,7 @@ namespace Eltalix.Tests
             Assert.False(SnapMovement.TryGetSnapMovement(target, out position, out forward));
         }
 
-        // JOBS row 17 rules: numbers are 1-based in the data and 0-based when read; a missing site is created on read; a site refresh checks off its interviews.
+        // Numbers are 1-based in the data and 0-based when read; a missing site is created on read; a site refresh checks off its interviews.
         [Fact]
         public void GalleryNumbersKeysAndSiteRefresh()
         {
@@ -72,7 +72,7 @@ namespace Eltalix.Tests
             Assert.False(gallery.GetSiteCompleted("Nowhere"));
         }
 
-        // JOBS row 19 rules: an empty tutorial only warns.
+        // An empty tutorial only warns.
         [Fact]
         public void AnEmptyTutorialOnlyWarns()
         {

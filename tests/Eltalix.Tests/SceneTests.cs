@@ -8,7 +8,7 @@ namespace Eltalix.Tests
 {
     public class SceneTests
     {
-        // JOBS row 1: Boot.
+        // Boot.
         [Fact]
         public void BootBuildsTheRigTheNexusManagerAndTheAudioPool()
         {
@@ -36,7 +36,7 @@ namespace Eltalix.Tests
             Assert.Equal("Standard", terrain.shader.name);
         }
 
-        // JOBS row 1: a missing prefab logs its error and the rest goes on.
+        // A missing prefab logs its error and the rest goes on.
         [Fact]
         public void BootWithoutTheNexusPrefabLogsAndGoesOn()
         {
@@ -50,7 +50,7 @@ namespace Eltalix.Tests
             Assert.True(Game.Instance);
         }
 
-        // JOBS row 2: the title video is prepared and plays; the skip tap loads the Nexus.
+        // The title video is prepared and plays; the skip tap loads the Nexus.
         [Fact]
         public void IntroPlaysTheTitleVideoAndATapSkipsToTheNexus()
         {
@@ -63,7 +63,7 @@ namespace Eltalix.Tests
             Assert.Equal(SceneIndices.NEX, PlayerManager.CurrentSceneIndex);
         }
 
-        // JOBS row 2: at the video's end the Nexus loads.
+        // At the video's end the Nexus loads.
         [Fact]
         public void IntroLoadsTheNexusWhenTheVideoEnds()
         {
@@ -72,7 +72,7 @@ namespace Eltalix.Tests
             Assert.Equal(SceneIndices.NEX, PlayerManager.CurrentSceneIndex);
         }
 
-        // JOBS row 3: scene loads with the fade overlay.
+        // Scene loads with the fade overlay.
         [Fact]
         public void LoadLevelFadesShowsTheOverlayAndChangesScene()
         {
@@ -96,7 +96,7 @@ namespace Eltalix.Tests
             Assert.False(overlay.activeSelf);
         }
 
-        // JOBS row 3: a LevelLoadRequestor with a saved spawn point; the override is used in the Nexus and consumed once.
+        // A LevelLoadRequestor with a saved spawn point; the override is used in the Nexus and consumed once.
         [Fact]
         public void SavedSpawnPointIsUsedOnceOnReturningToTheNexus()
         {
@@ -111,7 +111,7 @@ namespace Eltalix.Tests
             Assert.False(LevelManager.HasSpawnPointOverride);
         }
 
-        // JOBS row 4: level start places the player on the floor below the spawn and unlocks input after the fade.
+        // Level start places the player on the floor below the spawn and unlocks input after the fade.
         [Fact]
         public void LevelStartPlacesThePlayerAndUnlocksInput()
         {
@@ -125,7 +125,7 @@ namespace Eltalix.Tests
             Assert.True(LevelManager.LocomotionEnabled && LevelManager.RaycastEnabled);
         }
 
-        // JOBS row 4: a spawn with no floor below places the player at the raw point.
+        // A spawn with no floor below places the player at the raw point.
         [Fact]
         public void SpawnWithoutAFloorUsesTheRawPoint()
         {
@@ -137,7 +137,7 @@ namespace Eltalix.Tests
             Assert.Equal(new Vector3(100, 5, 100), Museum.Rig.position);
         }
 
-        // JOBS row 5: Nexus chunks.
+        // Nexus chunks.
         [Fact]
         public void TheDoorLoadsItsChunkAndMovesThePlayer()
         {
@@ -160,7 +160,7 @@ namespace Eltalix.Tests
             Assert.Equal(1, Enumerable.Range(0, SceneManager.sceneCount).Count(i => SceneManager.GetSceneAt(i).buildIndex == 6));
         }
 
-        // JOBS row 5 rule: LoadLevel on a scene it doesn't know does nothing.
+        // LoadLevel on a scene it doesn't know does nothing.
         [Fact]
         public void LoadLevelOnAnUnknownSceneDoesNothing()
         {

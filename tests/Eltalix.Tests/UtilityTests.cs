@@ -9,7 +9,7 @@ namespace Eltalix.Tests
 {
     public class UtilityTests
     {
-        // JOBS row 25: encrypt then decrypt returns the text; a wrong key fails.
+        // Encrypt then decrypt returns the text; a wrong key fails.
         [Fact]
         public void EncryptionRoundTripsAndRejectsAWrongKey()
         {
@@ -19,7 +19,7 @@ namespace Eltalix.Tests
             Assert.ThrowsAny<System.Security.Cryptography.CryptographicException>(() => EncryptionHelper.Decrypt(cipher, "key-two"));
         }
 
-        // JOBS row 25: Spread pushes values out of the middle range, on a plain and on a wrapped range.
+        // Spread pushes values out of the middle range, on a plain and on a wrapped range.
         [Fact]
         public void SpreadPushesOutOfTheMiddleBothWays()
         {
@@ -30,7 +30,7 @@ namespace Eltalix.Tests
             Assert.Equal(30f, MathfExtensions.Spread(30, 50, 10, true));
         }
 
-        // JOBS row 25: the line ends at the gaze length; the parabola samples fall along the arc; none for zero points.
+        // The line ends at the gaze length; the parabola samples fall along the arc; none for zero points.
         [Fact]
         public void CurveGeneratorLineAndParabola()
         {
@@ -48,7 +48,7 @@ namespace Eltalix.Tests
             Assert.Empty(curve.CalculateParabolicCurve(ray));
         }
 
-        // JOBS row 25: the palette's colour precedence.
+        // The palette's colour precedence.
         [Fact]
         public void PaletteColourPrecedence()
         {
@@ -61,7 +61,7 @@ namespace Eltalix.Tests
             Assert.Equal(Color.grey, palette.GetColor(false, false, false));
         }
 
-        // JOBS row 22: a button goes Down, Pressed, Up, None; a timed button waits its hold time on the clock.
+        // A button goes Down, Pressed, Up, None; a timed button waits its hold time on the clock.
         [Fact]
         public void ButtonAndTimedButtonTransitions()
         {

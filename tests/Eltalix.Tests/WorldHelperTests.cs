@@ -7,7 +7,7 @@ namespace Eltalix.Tests
     {
         static Vector3 Flat(Vector3 v) => new Vector3(v.x, 0, v.z).normalized;
 
-        // JOBS row 24: the site's helpers follow, face, attach, spin, scale and switch their zone.
+        // The site's helpers follow, face, attach, spin, scale and switch their zone.
         [Fact]
         public void SiteHelpersDoTheirJobs()
         {
@@ -62,7 +62,7 @@ namespace Eltalix.Tests
             Assert.False(Museum.Get("Kiva Fire").activeSelf || Museum.Get("Kiva Ruins").activeSelf);
         }
 
-        // JOBS row 24: the avatar crouches under a low ceiling; desktop mouse-look and WASD; the helpers' extensions.
+        // The avatar crouches under a low ceiling; desktop mouse-look and WASD; the helpers' extensions.
         [Fact]
         public void AvatarMouseLookAndExtensions()
         {
@@ -104,7 +104,7 @@ namespace Eltalix.Tests
             Assert.False(body);
         }
 
-        // JOBS row 24: the Nexus hall's map spins and its gaze shows the hologram, the miniature shows near the camera, the slideshow cycles, the hall moves the lobby sound.
+        // The Nexus hall's map spins and its gaze shows the hologram, the miniature shows near the camera, the slideshow cycles, the hall moves the lobby sound.
         [Fact]
         public void NexusHallHelpersDoTheirJobs()
         {
