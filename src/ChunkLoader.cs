@@ -15,7 +15,7 @@ public class ChunkLoader : MonoBehaviour
     
     private static int currentChunkSceneIndex;
     private static bool isChunkLoading = false;
-    public static bool IsLoadingChunk = false;
+    public static bool IsLoadingChunk => isChunkLoading;
     
     void Start()
     {
@@ -31,7 +31,6 @@ public class ChunkLoader : MonoBehaviour
         }
 
         isChunkLoading = true;
-        IsLoadingChunk = true;
         StopAllCoroutines();
         StartCoroutine(LoadChunkCR(chunk));
     }
@@ -88,7 +87,6 @@ public class ChunkLoader : MonoBehaviour
         // The flag is static, so it blocks a second load from any ChunkLoader instance until this
         // one finishes.
         isChunkLoading = false;
-        IsLoadingChunk = false;
     }
 
     public static int GetActiveChunkSceneIndex()
