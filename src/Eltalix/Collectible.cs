@@ -65,10 +65,7 @@ namespace Eltalix
             BeamController.GetNextCollectibles();
             MaterialChange();
             
-            // The running animation is stopped first, so two never overlap.
-            if (activeAnimation != null)
-                StopCoroutine(activeAnimation);
-            activeAnimation = StartCoroutine(ActiveAnimation());
+            RestartActiveAnimation();
 
             // Adding is idempotent: the site list is created on first use and duplicate numbers
             // are skipped.
@@ -105,9 +102,7 @@ namespace Eltalix
                 AudioManager.instance.AudioPlaybackPlay(transform.position);
                 ResetUI();
                 panoUI.SetActive(true);
-                if (activeAnimation != null)
-                    StopCoroutine(activeAnimation);
-                activeAnimation = StartCoroutine(ActiveAnimation());
+                RestartActiveAnimation();
             }
         }
 
@@ -147,6 +142,16 @@ namespace Eltalix
         public void UncheckPano()
         {
             checkBox.SetActive(false);
+        }
+
+        /// <summary>
+        /// The running animation is stopped first, so two never overlap.
+        /// </summary>
+        private void RestartActiveAnimation()
+        {
+            if (activeAnimation != null)
+                StopCoroutine(activeAnimation);
+            activeAnimation = StartCoroutine(ActiveAnimation());
         }
 
         private IEnumerator ActiveAnimation()

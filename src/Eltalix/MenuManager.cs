@@ -374,10 +374,7 @@ namespace Eltalix {
             // The text is reloaded from the asset before the roll starts, so the text height that
             // RollCredits reads matches the full credits.
             creditsTextMesh.text = creditsTextAsset.text;
-            // Only a running credits roll is stopped; a pending SiteComplete goes on.
-            if (creditsCoroutine != null)
-                StopCoroutine(creditsCoroutine);
-            creditsCoroutine = StartCoroutine(RollCredits());
+            RestartCredits();
         }
 
         public void __ShowHelpBoard () {
@@ -410,11 +407,7 @@ namespace Eltalix {
             learnMoreBoard.SetActive(false);
             creditsTextMesh.text = creditsTextAsset.text;
             creditsBoard.SetActive(true);
-            // Restarting the roll resets the text to its start position. The running roll is
-            // stopped first, so two rolls never fight over the same position.
-            if (creditsCoroutine != null)
-                StopCoroutine(creditsCoroutine);
-            creditsCoroutine = StartCoroutine(RollCredits());
+            RestartCredits();
         }
 
         /// <summary>
@@ -576,6 +569,17 @@ namespace Eltalix {
                 instance.AlwaysOnMenu.SetActive(true);
         }
 
+
+        /// <summary>
+        /// Restarting the roll resets the text to its start position. Only a running roll is
+        /// stopped, so two rolls never fight over the same position and a pending SiteComplete
+        /// goes on.
+        /// </summary>
+        void RestartCredits () {
+            if (creditsCoroutine != null)
+                StopCoroutine(creditsCoroutine);
+            creditsCoroutine = StartCoroutine(RollCredits());
+        }
 
         /// <summary>
         ///  Animates the credits movement.
